@@ -1,0 +1,27 @@
+public static class PlayerIndexHelper
+{
+	/// <summary>
+	/// Invalid maps to 0, the same as the first player.
+	/// </summary>
+	public static int PlayerIndexToInt(PlayerIndex playerIndex)
+	{
+		int result;
+		if (playerIndex == PlayerIndex.Invalid)
+		{
+			result = 0;
+		}
+		else
+		{
+			result = (int)playerIndex - 1;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Inverse of PlayerIndexToInt for valid players: id 0 becomes the enum value 1.
+	/// </summary>
+	public static PlayerIndex IntToPlayerIndex(int playerId)
+	{
+		return (PlayerIndex)(playerId + 1);
+	}
+}
