@@ -1,5 +1,4 @@
 using System;
-using SFB;
 using UnityEngine;
 
 /// <summary>

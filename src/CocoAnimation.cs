@@ -31,7 +31,7 @@ public class CocoAnimation : MonoBehaviour
         UpdateOffscreenPos();
     }
 
-    public void MoveOffscreen(bool instant)
+    public void MoveOffscreen(bool instant = false)
     {
         IsOnscreen = false;
         if (instant) {

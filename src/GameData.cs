@@ -1,5 +1,4 @@
 using System;
-using SFB;
 
 /// <summary>
 /// Saved progress. UpdateData grows arrays from older, smaller saves; existing entries keep their

@@ -28,11 +28,11 @@ public static class GameModeHelper {
     /// <summary>
     /// Falls back to difficulty 0 when no stage set group is selected.
     /// </summary>
-    public static IRunData GetRunData(PlayerIndex playerIndex) {
+    public static IRunData GetRunData(PlayerIndex playerIndex = PlayerIndex.Any) {
 		return GetRunData(GetStageSetGroupIndex(), playerIndex);
     }
 
-    public static IRunData GetRunData(int difficultyIndex, PlayerIndex playerIndex) {
+    public static IRunData GetRunData(int difficultyIndex, PlayerIndex playerIndex = PlayerIndex.Any) {
         return GetRunData(GameController._controller._gameMode, difficultyIndex, playerIndex);
     }
 	

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Rewired.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -154,7 +153,7 @@ public class GetMedalMenu : PopUpMenu
 			_snapAudioSource.clip = _sfxMedalSnapUnshifted;
 			_snapAudioSource.Play();
 			yield return new WaitForSeconds(0.5f);
-			_box.DOPunchAnchorPos(Vector3.up * 20f);
+			_box.DOPunchAnchorPos(Vector3.up * 20f, 0.5f);
 			_particles.Play();
 			_medalAudioSource.clip = _sfxMedalSnap;
 			_medalAudioSource.pitch = pitch;

@@ -26,7 +26,7 @@ public class InputAxis
 	/// one frame moves about 16.7 and clamps straight to full; the ramp only matters at very high
 	/// frame rates.
 	/// </summary>
-	public void UpdateValue(Player player)
+	public void UpdateValue(Rewired.Player player)
 	{
 		bool key = UnityEngine.Input.GetKey(this._positiveKey);
 		bool key2 = UnityEngine.Input.GetKey(this._negativeKey);

@@ -19,7 +19,7 @@ public class InputKey
 	/// <summary>
 	/// Keyboard key and Rewired button are ORed; either one keeps the state Held.
 	/// </summary>
-	public void UpdateState(Player player)
+	public void UpdateState(Rewired.Player player)
 	{
 		bool flag = player.GetButton(this._action);
 		bool key = UnityEngine.Input.GetKey(this._keyCode);

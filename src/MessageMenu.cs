@@ -60,7 +60,7 @@ public class MessageMenu : PopUpMenu
 		// submenu; earlier closes leave the submenu as it is.
 		if (_messagesToShow.Count == 0)
 		{
-			MainMenu._menu.SetSubmenu(MainMenu._menu._gameModeSubmenu, showNext: false);
+			MainMenu._menu.SetSubmenu(MainMenu._menu._gameModeSubmenu, instant: false);
 		}
 		return true;
 	}

@@ -85,7 +85,7 @@ public class Player : MonoBehaviour
 	{
 		return _players.Values.ToArray();
 	}
-	public static Player GetPlayer(PlayerIndex index)
+	public static Player GetPlayer(PlayerIndex index = PlayerIndex.Any)
 	{
 		return _players[index];
 	}
@@ -286,7 +286,7 @@ public class Player : MonoBehaviour
 		if (!InputController.GetKey(InputKeyType.Camera, _controllingPlayerIndex))
 		{
 			SpKeyboardCameraType spKeyboardCameraType = GameController._controller.GameSettings._audioVisualSettings._spKeyboardCameraType;
-			if (!GameModeHelper.IsMultiplayerMode() && spKeyboardCameraType != SpKeyboardCameraType.PlayerControlsCamera)
+			if (!GameModeHelper.IsMultiplayerMode() && spKeyboardCameraType != SpKeyboardCameraType.CameraKeyOnly)
 			{
 				switch (spKeyboardCameraType)
 				{

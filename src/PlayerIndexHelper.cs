@@ -1,12 +1,12 @@
 public static class PlayerIndexHelper
 {
 	/// <summary>
-	/// Invalid maps to 0, the same as the first player.
+	/// Any maps to 0, the same as the first player.
 	/// </summary>
-	public static int PlayerIndexToInt(PlayerIndex playerIndex)
+	public static int PlayerIndexToInt(this PlayerIndex playerIndex)
 	{
 		int result;
-		if (playerIndex == PlayerIndex.Invalid)
+		if (playerIndex == PlayerIndex.Any)
 		{
 			result = 0;
 		}

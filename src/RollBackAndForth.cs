@@ -1,5 +1,5 @@
 using System;
-using Dalbedor.Coroutine;
+using Edelweiss.Coroutine;
 using UnityEngine;
 
 /// <summary>

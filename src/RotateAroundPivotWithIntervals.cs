@@ -1,4 +1,4 @@
-using Dalbedor.Coroutine;
+using Edelweiss.Coroutine;
 using System.Collections;
 using UnityEngine;
 

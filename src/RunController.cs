@@ -1,4 +1,3 @@
-using Dalbedor.DecoupledAudio;
 using System;
 using System.Collections;
 using TMPro;
@@ -60,8 +59,8 @@ public class RunController : MonoBehaviour
         _player._runController = this;
         _player.gameObject.SetActive(false);
         _camera = Instantiate(_mainCameraPrefab).GetComponent<CameraController>();
-        // Only one AudioListener is added, shared by players Zero and One.
-        if(playerIndex == PlayerIndex.Zero || playerIndex == PlayerIndex.One)
+        // Only one AudioListener is added, shared by players Any and One.
+        if(playerIndex == PlayerIndex.Any || playerIndex == PlayerIndex.One)
         {
             _camera.gameObject.AddComponent<AudioListener>();
         }

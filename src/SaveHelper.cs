@@ -30,13 +30,13 @@ public static class SaveHelper {
     /// Returns default (null for classes) when the file is absent or fails to parse; callers must
     /// handle that.
     /// </summary>
-    public static T Load<T>(string path, bool decrypt = false) where T : ISavable {
+    public static T Load<T>(string path, bool encrypt = false) where T : ISavable {
         if (File.Exists(path)) {
             string text = File.ReadAllText(path);
 
             // Pass the same flag that was used when saving; unscrambling a plain file or skipping
             // it on a scrambled one gives text that does not parse.
-            if (decrypt) {
+            if (encrypt) {
                 text = EncryptDecrypt(text);
             }
 

@@ -136,7 +136,7 @@ public abstract class SettingsMenu : PopUpMenu
 	protected override bool OnBeforeDisappeared(bool confirmed)
 	{
 		MainMenuSubmenu submenu = (DemoController.Enabled ? MainMenu._menu._demoSubmenu : MainMenu._menu._optionsSubmenu);
-		MainMenu._menu.SetSubmenu(submenu, showNext: false);
+		MainMenu._menu.SetSubmenu(submenu, instant: false);
 		return true;
 	}
 

@@ -90,12 +90,12 @@ public class StageHelper: MonoBehaviour {
     /// Example: abbreviation "E", color red, index 4, size 20 gives
     /// "&lt;size=20&gt;&lt;color=#FF0000&gt;E 05&lt;/color&gt;&lt;/size&gt; " then the stage name.
     /// </summary>
-    public static string GetFullStageName(int difficultyIndex, int index, int smallSize) {
+    public static string GetFullStageName(int difficultyIndex, int index, int smallSize = 32) {
         Difficulty difficulty = _helper._stageSetGroups[difficultyIndex]._stageSet._difficulty;
         return "<size=" + smallSize + "><color=#" + ColorUtility.ToHtmlStringRGB(difficulty._color) + ">" + difficulty._abbreviation + " " + (index + 1).ToString("D2") + "</color></size> " + _helper._stageSetGroups[difficultyIndex]._stageSet._stages[index]._stage._name;
     }
 
-    public static string GetFullEncoreName(int difficultyIndex, int index, int smallSize) {
+    public static string GetFullEncoreName(int difficultyIndex, int index, int smallSize = 32) {
         Difficulty difficulty = _helper._stageSetGroups[difficultyIndex]._encoreSet._difficulty;
         return "<size=" + smallSize + "><color=#" + ColorUtility.ToHtmlStringRGB(difficulty._color) + ">" + difficulty._abbreviation + " " + (index + 1).ToString("D2") + "</color></size> " + _helper._stageSetGroups[difficultyIndex]._encoreSet._stages[index]._stage._name;
     }
@@ -104,7 +104,7 @@ public class StageHelper: MonoBehaviour {
     /// indexInSet counts across the chosen sets' stages joined in group order, arcade set before
     /// encore set. The label inside loc tags is localized later.
     /// </summary>
-    public static string GetShuffleStageName(int[] stageSetIndices, int indexInSet, int shuffleIndex, int smallSize) {
+    public static string GetShuffleStageName(int[] stageSetIndices, int indexInSet, int shuffleIndex, int smallSize = 32) {
         string stageName = GetStageSetsFromIndex(stageSetIndices)
             .SelectMany(o => o._stages)
             .ToArray()[indexInSet]._stage._name;

@@ -1,3 +1,5 @@
+using System.Collections;
+using Edelweiss.Coroutine;
 using UnityEngine;
 
 /// <summary>
@@ -32,5 +34,13 @@ public abstract class StageMechanic : MonoBehaviour
     {
         _paused = false;
         ResumeImplementation();
+    }
+
+    /// <summary>
+    /// Lets mechanics start safe coroutines without writing this.
+    /// </summary>
+    protected SafeCoroutine StartSafeCoroutine(IEnumerator routine)
+    {
+        return SafeCoroutineExtensions.StartSafeCoroutine(this, routine);
     }
 }

@@ -1,0 +1,5 @@
+public enum AssetBundleFailReason
+{
+    ErrorOccurred,
+    UpdateRequired
+}

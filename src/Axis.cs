@@ -1,0 +1,7 @@
+public enum Axis
+{
+    X,
+    Y,
+    Z,
+    Custom
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a type that SaveHelper can save and load.
+/// </summary>
+public interface ISavable
+{
+}

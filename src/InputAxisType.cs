@@ -1,0 +1,5 @@
+public enum InputAxisType
+{
+    X,
+    Y
+}

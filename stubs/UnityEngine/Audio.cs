@@ -1,0 +1,60 @@
+// Stand-in for UnityEngine's audio components (AudioClip, AudioSource, AudioListener, AudioReverbFilter): they hold what is set; nothing is heard.
+using System;
+
+namespace UnityEngine {
+	public sealed class AudioClip : Object {
+		/// <summary>Host side: a blank clip of the given length in seconds.</summary>
+		public AudioClip(float length = 0f) { this.length = length; }
+
+		public float length { get; }
+	}
+
+	public sealed class AudioListener : Behaviour {
+		public static float volume { get; set; } = 1f;
+
+		internal static void Reset() { volume = 1f; }
+	}
+
+	public sealed class AudioReverbFilter : Behaviour {
+		public float decayTime { get; set; } = 1.49f;
+	}
+
+	/// <summary>Play sets isPlaying until Stop (Pause and UnPause switch it); time is the position last set by Play or Stop (0): playback does not advance.</summary>
+	public sealed class AudioSource : Behaviour {
+		[NonSerialized] private bool _playing;
+		[NonSerialized] private bool _paused;
+
+		public AudioClip clip { get; set; }
+		public bool loop { get; set; }
+		public float panStereo { get; set; }
+		public float pitch { get; set; } = 1f;
+		public bool playOnAwake { get; set; } = true;
+		public float volume { get; set; } = 1f;
+		public bool isPlaying { get { return _playing; } }
+		public float time { get; private set; }
+
+		public void Play() {
+			_playing = true;
+			_paused = false;
+			time = 0f;
+		}
+
+		public void Stop() {
+			_playing = false;
+			_paused = false;
+			time = 0f;
+		}
+
+		public void Pause() {
+			if (!_playing) return;
+			_playing = false;
+			_paused = true;
+		}
+
+		public void UnPause() {
+			if (!_paused) return;
+			_paused = false;
+			_playing = true;
+		}
+	}
+}
