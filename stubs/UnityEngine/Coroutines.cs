@@ -56,7 +56,6 @@ namespace UnityEngine {
 		private object _waitingFor;
 		private float _resumeAt;
 		private int _yieldFrame;
-		internal Phase _phase;
 		internal bool _done;
 		private bool _running;
 

@@ -99,7 +99,8 @@ namespace UnityEngine {
 
 		/// <summary>Loads a scene at once, as the engine does with the first scene.</summary>
 		public static void LoadFirstScene(string name) {
-			RequestScene(name);
+			_pendingScene = name;
+			_pendingLoad = new AsyncOperation();
 			LoadPendingScene();
 		}
 

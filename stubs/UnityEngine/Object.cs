@@ -115,10 +115,12 @@ namespace UnityEngine {
 
 		/// <summary>Game scripts copy what the engine serializes (public or [SerializeField], not [NonSerialized]); the stand-in's own components copy all their state.</summary>
 		private static bool IsCopied(FieldInfo f) {
-			if (f.IsStatic || f.IsLiteral || f.IsInitOnly || f.IsNotSerialized) return false;
+			if (f.IsStatic || f.IsLiteral || f.IsInitOnly || IsNotSerialized(f)) return false;
 			if (f.DeclaringType.Assembly == StubAssembly) return true;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
 		}
+
+		private static bool IsNotSerialized(FieldInfo f) { return f.IsDefined(typeof(NonSerializedAttribute), false); }
 
 		private static IEnumerable<FieldInfo> Fields(Type type) {
 			for (Type t = type; t != null && t != typeof(Object); t = t.BaseType) {
@@ -152,7 +154,7 @@ namespace UnityEngine {
 			if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType && type.Assembly != typeof(object).Assembly) {
 				object copy = RuntimeHelpers.GetUninitializedObject(type);
 				foreach (FieldInfo f in Fields(type)) {
-					if (!f.IsStatic && !f.IsNotSerialized) f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
+					if (!f.IsStatic && !IsNotSerialized(f)) f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
 				}
 				return copy;
 			}
@@ -162,7 +164,7 @@ namespace UnityEngine {
 		private static object CopyPlain(object source, Dictionary<object, object> map, bool top) {
 			object copy = RuntimeHelpers.GetUninitializedObject(source.GetType());
 			foreach (FieldInfo f in Fields(source.GetType())) {
-				if (!f.IsStatic) f.SetValue(copy, f.IsNotSerialized ? f.GetValue(source) : CopyValue(f.GetValue(source), map, 1));
+				if (!f.IsStatic) f.SetValue(copy, IsNotSerialized(f) ? f.GetValue(source) : CopyValue(f.GetValue(source), map, 1));
 			}
 			return copy;
 		}
