@@ -72,7 +72,7 @@ public static class FirstScene
             Prefab<SteamManager>("Steam Manager"),
             Prefab<InputController>("Input Controller"),
             FadeControllerPrefab(),
-            Prefab<MusicController>("Music Controller", o => o.gameObject.AddComponent<AudioSource>()),
+            Prefab<MusicController>("Music Controller", o => o.gameObject.AddComponent<AudioSource>().loop = true),
             Prefab<AssetBundleHelper>("Asset Bundle Helper"),
             Prefab<AchievementController>("Achievement Controller"),
             Prefab<AchievementHelper>("Achievement Helper", o => o._achievements = new AchievementData[0]),

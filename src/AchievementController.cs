@@ -190,6 +190,8 @@ public class AchievementController : MonoBehaviour
             {
                 result.Achieved = true;
                 SteamUserStats.SetAchievement(achievementId.ToString());
+                typeof(Achievements).GetField(achievementId.ToString()).SetValue(GameController._controller.Achievements, true);
+                GameController.SaveAchievements();
 
                 _storeStats = true;
                 _storeTimer = 0;
@@ -226,6 +228,8 @@ public class AchievementController : MonoBehaviour
             {
                 result.Value = value;
                 SteamUserStats.SetStat(statsId.ToString(), value);
+                typeof(Achievements).GetField(statsId.ToString()).SetValue(GameController._controller.Achievements, value);
+                GameController.SaveAchievements();
 
                 _storeStats = true;
 

@@ -77,6 +77,8 @@ public class Achievements : ISavable
 
 	public bool ACH_CLEAR_CHERRY_SKY_ENCORE;
 
+	public bool ACH_ALL_PLATINUM_DLC;
+
 	public bool ACH_CHEESED_PLATINUM;
 
 	public bool ACH_CLEAR_SUNFLOWER_FIELDS;
@@ -92,6 +94,8 @@ public class Achievements : ISavable
 	public bool ACH_CLEAR_SUNFLOWER_FIELDS_ENCORE;
 
 	public bool ACH_ALL_PLATINUM_EXTRA;
+
+	public bool ACH_ALL_PLATINUM_DELUXE;
 
 	/// <summary>
 	/// Running fallout total behind the fallout achievements.
@@ -128,6 +132,8 @@ public class Achievements : ISavable
 
 	public int W14GoldMedals;
 
+	public int DLCPlatinumMedals;
+
 	public int W15GoldMedals;
 
 	public int W16GoldMedals;
@@ -137,6 +143,8 @@ public class Achievements : ISavable
 	public int W18GoldMedals;
 
 	public int ExtraPlatinumMedals;
+
+	public int DeluxePlatinumMedals;
 
 	public void UpdateData()
 	{

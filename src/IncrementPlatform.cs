@@ -126,8 +126,10 @@ public class IncrementPlatform : StageMechanic {
             y = Mathf.Lerp(0, _pathSize.y, 1 - (adjPosOnPath - _pathXAmount) / _pathYAmount);
         }
 
-        // The path hangs below the origin by half the platform depth, centred on x. z stays put.
-        return new Vector3(-_pathSize.x / 2 + x, -_size.z / 2 - y, transform.position.z);
+        // The path hangs below the player's stage base by half the platform depth, centred on x.
+        // z stays put.
+        Vector3 basePosition = GetComponentInParent<InstantiatedStage>()._basePosition;
+        return new Vector3(basePosition.x - _pathSize.x / 2 + x, basePosition.y - _size.z / 2 - y, transform.position.z);
     }
 
     protected override void PauseImplementation() { }

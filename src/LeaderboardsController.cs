@@ -39,6 +39,7 @@ public class LeaderboardsController : MonoBehaviour
     private void Awake()
     {
         _controller = this;
+        DontDestroyOnLoad(this);
     }
 
     private void OnEnable()

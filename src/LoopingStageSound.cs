@@ -47,9 +47,9 @@ public class LoopingStageSound : StageMechanic
         {
             Vector3 step = transform.position - _prevPos;
             float sqrSpeedPerStep = step.sqrMagnitude;
-            // With a zero step this divides by zero and clamps to 1. Faster steps give smaller
-            // ratios, e.g. max 0.2 and step 0.4 gives 0.04 / 0.16 = 0.25.
-            float normalizedSpeed = Mathf.Clamp01((_maxSpeedPerStep * _maxSpeedPerStep) / sqrSpeedPerStep);
+            // The squared step over the squared maximum, clamped, e.g. max 0.2 and step 0.1 gives
+            // 0.01 / 0.04 = 0.25; a zero step gives the lowest pitch.
+            float normalizedSpeed = Mathf.Clamp01(sqrSpeedPerStep / (_maxSpeedPerStep * _maxSpeedPerStep));
             _audioSource.pitch = Mathf.Lerp(_minPitch, _maxPitch, normalizedSpeed);
             // Updates only when pitch tracks speed, so toggling it on later measures one step from
             // a stale position.

@@ -237,9 +237,9 @@ public class MainMenu : MonoBehaviour
                 _gameModeSubmenu.UpdateMenuBoxes();
 
             // Practice and Speedrun re-confirm the restored submenu to continue straight into the
-            // next step.
-            if (GameController._controller._gameMode == GameMode.Practice
-                || GameController._controller._gameMode == GameMode.Speedrun)
+            // next step; the game mode submenu of a cleared cache is not confirmed.
+            if (_cachedSubmenuIndex != 0 && (GameController._controller._gameMode == GameMode.Practice
+                || GameController._controller._gameMode == GameMode.Speedrun))
             {
                 _submenu.Confirm();
             }

@@ -42,7 +42,7 @@ public class MusicController : MonoBehaviour
 
 	public static float GetVolume()
 	{
-		return MusicController._controller._masterVolume / MusicController._controller._targetVolume;
+		return MusicController._controller._targetVolume / MusicController._controller._masterVolume;
 	}
 
 	public static void SetLooping(bool looping)

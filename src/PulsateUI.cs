@@ -33,7 +33,7 @@ public class PulsateUI : MonoBehaviour
     {
         // Destroy pulsating image if there is one
         if(_pulsatingImage != null)
-            Destroy(_pulsatingImage);
+            Destroy(_pulsatingImage.gameObject);
     }
 
     public void PulsateOnEnable()

@@ -45,15 +45,15 @@ public class SkinsHelper : MonoBehaviour {
     }
 
     public void UpdateSkins() {
-        // FirstOrDefault returns null when no entry has the id, so reading ._texture or ._color
-        // then throws; saved ids must exist in these arrays.
+        // A saved pattern id that no entry has (its add-on was removed) falls back to the first
+        // pattern; saved color ids must exist in their array.
         GameController._controller._p1Mat.SetTexture(
             "_PatternTex",
-            _patterns.FirstOrDefault(o => o._id == GameController._controller.GameSettings._p1PatternId)._texture
+            (_patterns.FirstOrDefault(o => o._id == GameController._controller.GameSettings._p1PatternId) ?? _patterns[0])._texture
         );
         GameController._controller._p2Mat.SetTexture(
             "_PatternTex",
-            _patterns.FirstOrDefault(o => o._id == GameController._controller.GameSettings._p2PatternId)._texture
+            (_patterns.FirstOrDefault(o => o._id == GameController._controller.GameSettings._p2PatternId) ?? _patterns[0])._texture
         );
         
         GameController._controller._p1Mat.SetColor(

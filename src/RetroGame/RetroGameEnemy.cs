@@ -20,9 +20,11 @@ namespace RetroGame
 		private Vector2 _areaSize;
 		private RectTransform _rectTransform;
 		private SafeCoroutine _startRoutine;
+		private float _moveSpeed;
 
 		private void Start()
 		{
+			_moveSpeed = _speed;
 			_startRoutine = this.StartSafeCoroutine(StartRoutine());
 		}
 
@@ -83,16 +85,15 @@ namespace RetroGame
 		}
 
 		/// <summary>
-		/// Moves for one second, stops for two, then resumes; a Move call during the stop can
-		/// overlap and keep speed at 0.
+		/// Moves for one second, stops for two, then resumes at the speed it was set up with; a Move
+		/// call during the stop overlaps this cycle with another.
 		/// </summary>
 		private IEnumerator MoveRoutine()
 		{
-			float tempSpeed = _speed;
 			yield return new WaitForSecondsStageMechanic(this, 1f);
 			_speed = 0;
 			yield return new WaitForSecondsStageMechanic(this, 2f);
-			_speed = tempSpeed;
+			_speed = _moveSpeed;
 		}
 
 		protected override void PauseImplementation()

@@ -20,11 +20,13 @@ namespace Edelweiss.Coroutine {
 		internal void Notify(SafeCoroutineState state) { _listeners?.Invoke(_coroutine, state); }
 	}
 
-	/// <summary>Yielding one waits until it has ended.</summary>
+	/// <summary>Yielding one waits until it has ended; pausing or resuming the one that yielded it pauses or resumes it too.</summary>
 	public class SafeCoroutine : CustomYieldInstruction {
 		private readonly MonoBehaviour _owner;
 		private readonly IEnumerator _routine;
 		private UnityEngine.Coroutine _driver;
+		/// <summary>The safe coroutine this one last yielded: it is paused and resumed with this one.</summary>
+		private SafeCoroutine _nested;
 		private SafeCoroutineState _state = SafeCoroutineState.Running;
 
 		internal SafeCoroutine(MonoBehaviour owner, IEnumerator routine) {
@@ -40,10 +42,12 @@ namespace Edelweiss.Coroutine {
 
 		public void Pause() {
 			if (IsRunning) SetState(SafeCoroutineState.Paused);
+			_nested?.Pause();
 		}
 
 		public void Resume() {
 			if (IsPaused) SetState(SafeCoroutineState.Running);
+			_nested?.Resume();
 		}
 
 		public void Stop() {
@@ -76,6 +80,7 @@ namespace Edelweiss.Coroutine {
 					End(SafeCoroutineState.Completed);
 					yield break;
 				}
+				_nested = _routine.Current as SafeCoroutine;
 				yield return _routine.Current;
 			}
 		}

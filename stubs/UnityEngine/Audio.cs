@@ -19,10 +19,12 @@ namespace UnityEngine {
 		public float decayTime { get; set; } = 1.49f;
 	}
 
-	/// <summary>Play sets isPlaying until Stop (Pause and UnPause switch it); time is the position last set by Play or Stop (0): playback does not advance.</summary>
+	/// <summary>Play sets isPlaying until Stop (Pause and UnPause switch it); time advances with unscaled frame time, and a clip that doesn't loop stops at its length (a clip of length 0 plays until stopped).</summary>
 	public sealed class AudioSource : Behaviour {
 		[NonSerialized] private bool _playing;
 		[NonSerialized] private bool _paused;
+		[NonSerialized] private float _time;
+		[NonSerialized] private float _lastTime;
 
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
@@ -30,23 +32,24 @@ namespace UnityEngine {
 		public float pitch { get; set; } = 1f;
 		public bool playOnAwake { get; set; } = true;
 		public float volume { get; set; } = 1f;
-		public bool isPlaying { get { return _playing; } }
-		public float time { get; private set; }
+		public bool isPlaying { get { Advance(); return _playing; } }
+		public float time { get { Advance(); return _time; } }
 
 		public void Play() {
 			_playing = true;
 			_paused = false;
-			time = 0f;
+			_time = 0f;
+			_lastTime = Time.unscaledTime;
 		}
 
 		public void Stop() {
 			_playing = false;
 			_paused = false;
-			time = 0f;
+			_time = 0f;
 		}
 
 		public void Pause() {
-			if (!_playing) return;
+			if (!isPlaying) return;
 			_playing = false;
 			_paused = true;
 		}
@@ -55,6 +58,14 @@ namespace UnityEngine {
 			if (!_paused) return;
 			_paused = false;
 			_playing = true;
+			_lastTime = Time.unscaledTime;
+		}
+
+		private void Advance() {
+			if (!_playing) return;
+			_time += Time.unscaledTime - _lastTime;
+			_lastTime = Time.unscaledTime;
+			if (!loop && clip != null && clip.length > 0f && _time >= clip.length) Stop();
 		}
 	}
 }

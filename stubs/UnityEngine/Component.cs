@@ -47,7 +47,7 @@ namespace UnityEngine {
 		[NonSerialized] internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
-			if (_gameObject is null || !_gameObject.activeInHierarchy) {
+			if (_destroyed || _gameObject is null || !_gameObject.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}

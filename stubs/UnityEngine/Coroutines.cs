@@ -15,7 +15,7 @@ namespace UnityEngine {
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	/// <summary>Yielding one runs it as a nested enumerator: it holds the coroutine while keepWaiting is true.</summary>
+	/// <summary>Yielding one runs it as a nested enumerator from the next frame on: it holds the coroutine while keepWaiting is true.</summary>
 	public abstract class CustomYieldInstruction : IEnumerator {
 		public abstract bool keepWaiting { get; }
 		public object Current { get { return null; } }
@@ -84,7 +84,7 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>Runs the routine up to its next yield; a nested enumerator runs at once, and the routine goes on at once when what it waits for is already done.</summary>
+		/// <summary>Runs the routine up to its next yield; a nested enumerator runs at once (a custom yield instruction from the next frame), and the routine goes on at once when what it waits for is already done.</summary>
 		internal void Advance() {
 			_running = true;
 			try {
@@ -99,6 +99,8 @@ namespace UnityEngine {
 						Stop();
 						return;
 					}
+					// The routine may have stopped itself, e.g. by deactivating its object.
+					if (_done) return;
 					if (!more) {
 						_stack.Pop();
 						continue;
@@ -106,7 +108,9 @@ namespace UnityEngine {
 					object current = top.Current;
 					if (current is IEnumerator nested) {
 						_stack.Push(nested);
-						continue;
+						// keepWaiting is first asked on the next frame, as the engine asks it each frame after Update.
+						if (!(nested is CustomYieldInstruction)) continue;
+						current = null;
 					}
 					if ((current is Coroutine c && c._done) || (current is AsyncOperation op && op.isDone)) continue;
 					_waitingFor = current;

@@ -150,6 +150,8 @@ namespace UnityEngine {
 			RunCoroutines(Coroutine.Phase.EndOfFrame);
 			FlushDestroyQueue();
 			LoadPendingScene();
+			// What the new scene's Awakes destroyed goes before the next frame, as in the engine.
+			FlushDestroyQueue();
 		}
 
 		/// <summary>Calls a message such as OnTriggerEnter on every script of the object, as the engine would.</summary>
