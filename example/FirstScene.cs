@@ -1,6 +1,7 @@
 // The game's first scene as the engine would load it, with blank placeholder bundles in place of the built asset bundles; used by the example and by the tests that boot the game.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -141,7 +142,8 @@ public static class FirstScene
             case "main/skins":
                 bundle.Add("Assets/_Objects/Core/Skins Helper.prefab", Prefab<SkinsHelper>("Skins Helper", o => {
                     o._patterns = new[] { Blank(new SkinPattern { _id = 0, _name = "Plain" }) };
-                    o._colors = new[] { new SkinColor { _id = 0, _color = Color.white }, new SkinColor { _id = 8, _color = Color.red } };
+                    // Colour ids run without gaps up to player two's default, 8.
+                    o._colors = Enumerable.Range(0, 9).Select(i => new SkinColor { _id = i, _name = "Colour " + i, _color = new Color(i / 8f, 0f, 0f) }).ToArray();
                 }));
                 break;
             case "main/localization":

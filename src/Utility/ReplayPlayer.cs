@@ -26,7 +26,7 @@ namespace Utility
         {
             _counter = 0;
             _inputs.Clear();
-            string stageName = StageController._controller.GetCurrentStage()._name;
+            string stageName = StageController._controller.GetCurrentStage().name;
             DirectoryInfo directoryInfo = new DirectoryInfo(Path.Combine(Application.persistentDataPath, "Replays"));
             FileInfo[] files = directoryInfo.GetFiles("*" + stageName + "*.txt");
             FileInfo file = files[0];

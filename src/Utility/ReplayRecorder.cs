@@ -31,7 +31,7 @@ namespace Utility
                 _logging = true;
             }
 
-            // On a fall-out or restart the buffer is kept; it is only saved and reset after a
+            // On a fall-out or restart the buffer is thrown away; it is only saved after a
             // finish.
             if (!runController._stageStarted || runController._stageFinished)
             {
@@ -41,8 +41,8 @@ namespace Utility
                     if (runController._stageFinished && _sb.Length > 0) // only if completed
                     {
                         SaveFile();
-                        _sb = new StringBuilder();
                     }
+                    _sb = new StringBuilder();
                 }
             }
 
@@ -58,8 +58,8 @@ namespace Utility
             // The timestamp prefix keeps file names apart; the stage name lets ReplayPlayer find
             // the file by pattern.
             string fileName = DateTime.Now.ToString("hh-mm-ss dd-MM-yyyy") + " " + StageController._controller.GetCurrentStage().name + ".txt";
-            // Nothing here creates the Replays folder, so it has to exist before the first save.
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "Replays\\" + fileName), _sb.ToString());
+            string folder = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Replays")).FullName;
+            File.WriteAllText(Path.Combine(folder, fileName), _sb.ToString());
         }
     }
 }

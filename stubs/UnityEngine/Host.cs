@@ -122,7 +122,7 @@ namespace UnityEngine {
 			for (int i = 0; i < frames; i++) Step();
 		}
 
-		/// <summary>One frame: input, Start, the fixed steps, Update, coroutines, LateUpdate, end of frame, destroys and a scene load.</summary>
+		/// <summary>One frame: input, Start, the fixed steps, Update, coroutines, LateUpdate, destroys, end of frame and a scene load.</summary>
 		public static void Step() {
 			Time.BeginFrame(FrameTime);
 			Input.BeginFrame();
@@ -147,6 +147,8 @@ namespace UnityEngine {
 			DG.Tweening.DOTween.HostUpdate();
 			RunCoroutines(Coroutine.Phase.Update);
 			SendAll("LateUpdate");
+			// Destroyed objects are gone before the frame is drawn, so before its end.
+			FlushDestroyQueue();
 			RunCoroutines(Coroutine.Phase.EndOfFrame);
 			FlushDestroyQueue();
 			LoadPendingScene();

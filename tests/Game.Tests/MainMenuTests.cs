@@ -491,8 +491,6 @@ public class MainMenuTests
     {
         MainMenu menu = Open(d => d._shuffleRunData = new ShuffleRunData {
             StageSetIndices = new[] { 1, 9 }, StageIndex = 4, Lives = 5, Stars = 2, ClearedStages = new[] { true, false, false, false, false, false }
-        }, game: () => {
-            foreach (StageSetGroup group in StageHelper._helper._stageSetGroups.Where(o => o != null)) group._encoreSet._index = 8 + group._index;
         });
 
         PickMode(3);
@@ -597,8 +595,7 @@ public class MainMenuTests
     [InlineData(-1, 0)]
     public void SkinColourPreviewsOnTheBallAndIsSavedResetOrDropped(int button, int colour)
     {
-        MainMenu menu = Open(game: () => SkinsHelper._helper._colors = Enumerable.Range(0, 9)
-            .Select(i => new SkinColor { _id = i, _name = "Colour " + i, _color = new Color(i / 8f, 0f, 0f) }).ToArray());
+        MainMenu menu = Open();
 
         PickOption(6);
         Tap(Down);

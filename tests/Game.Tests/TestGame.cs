@@ -23,7 +23,8 @@ public static class TestGame
     /// <summary>
     /// Placeholder stage content put in front of what StageHelper holds (its add-on slots stay
     /// after it): eight stage set groups of stagesPerSet stages, each with an encore set, and a
-    /// medal set of ten stages for each of the eleven regular worlds. buildStage fills each stage
+    /// medal set of ten stages for each of the eleven regular worlds. Encore sets take the indices
+    /// after the eight regular sets, so every set's index is its own. buildStage fills each stage
     /// prefab; without it a stage is a blank object.
     /// </summary>
     public static void AddStages(int stagesPerSet = 3, Action<GameObject> buildStage = null)
@@ -35,7 +36,7 @@ public static class TestGame
             _name = name, _stagePrefab = Host.Asset(name, buildStage), _falloutHeight = -10f, _goldTime = 30f, _platinumTime = 20f
         });
         Func<int, bool, StageSet> set = (index, encore) => FirstScene.Blank(new StageSet {
-            _index = index, _starWorth = index + 1,
+            _index = encore ? index + 8 : index, _starWorth = index + 1,
             _difficulty = new Difficulty { _name = "Difficulty " + index, _abbreviation = "D" + index, _color = Color.white },
             _stages = Enumerable.Range(0, stagesPerSet).Select(j => new StageWorldPair {
                 _stage = stage((encore ? "Encore " : "Stage ") + index + "-" + (j + 1), j % worlds.Length), _world = worlds[j % worlds.Length]
