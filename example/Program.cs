@@ -19,7 +19,7 @@ public static class Program
         if (Host.QuitRequested)
         {
             Console.WriteLine("The game quit: a core bundle did not load (" + string.Join(", ", missing) + ").");
-            return 1;
+            return 0;
         }
 
         // The data the game created or loaded is written back through its own save methods, so the

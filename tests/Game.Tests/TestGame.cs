@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in keeps one world per process, so tests run one at a time.
@@ -266,5 +269,256 @@ public static class TestGame
             }
         }
         return component;
+    }
+}
+
+/// <summary>
+/// The main menu scene as its objects look it up: MainMenu with its carousels and pop-up menus under
+/// one canvas, blank pictures and sounds, over the booted game with placeholder stages.
+/// </summary>
+public static class MainMenuScene
+{
+    public const KeyCode Confirm = KeyCode.LeftShift, Cancel = KeyCode.Escape, Right = KeyCode.D, Left = KeyCode.A,
+        Down = KeyCode.S, Antigravity = KeyCode.F1;
+
+    /// <summary>Holds a key for two frames (pressed, then held) and lets the menus settle.</summary>
+    public static void Tap(KeyCode key, int settle = 40)
+    {
+        Input.HostPress(key);
+        Host.Step(2);
+        Input.HostRelease(key);
+        Host.Step(settle);
+    }
+
+    public static void Taps(KeyCode key, int count)
+    {
+        for (int i = 0; i < count; i++) Tap(key, 25);
+    }
+
+    /// <summary>Boots, lets the test set the booted game, saves the progress it sets (the menu reloads it) and opens the main menu.</summary>
+    public static MainMenu Open(Action<GameData> data = null, bool introShown = true, Action game = null, bool sunflower = false)
+    {
+        if (sunflower) BootWithSunflower();
+        else TestGame.Boot();
+        TestGame.AddStages();
+        game?.Invoke();
+        MainMenu._cachedSubmenuIndex = -1;
+        MainMenu._cachedSelectionIndices = null;
+        MainMenu._clearCache = false;
+        StageSelectMenu._cachedSelectionIndex = 0;
+        WorldMenu._cachedSelectionIndex = 0;
+        GameController._controller.GameData._showedIntroMessage = introShown;
+        data?.Invoke(GameController._controller.GameData);
+        GameController.SaveGameData();
+        MainMenu menu = Build();
+        Host.Step(40);
+        return menu;
+    }
+
+    /// <summary>Turns the mode carousel (positive: right) and confirms.</summary>
+    public static void PickMode(int turns)
+    {
+        Taps(turns > 0 ? Right : Left, Math.Abs(turns));
+        Tap(Confirm);
+    }
+
+    /// <summary>Boots with the sunflower add-on on disk: its four worlds' options and medal sets, and its two world bundles.</summary>
+    static void BootWithSunflower()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        Directory.CreateDirectory(Path.Combine(folder, "dlc", "worlds"));
+        File.WriteAllText(Path.Combine(folder, "dlc", "sunflower"), "");
+        FirstScene.Boot(folder);
+        const string path = "Assets/_DLC/_Data/";
+        AssetBundle bundle = Host.RegisterBundle(Path.Combine(folder, "dlc", "sunflower"), new AssetBundle { name = "dlc/sunflower" })
+            .Add(path + "Version/sunflower_version.json", new TextAsset("{ \"_minimumGameVersion\": \"1.0.0\" }"))
+            .Add(path + "Main Menu/Stage Sets/Extra Sunflower.asset", new MainMenuOption { _title = "Sunflower", _content = "", _object = Box() });
+        for (int w = 15; w <= 18; w++)
+        {
+            bundle.Add(path + "Main Menu/Worlds/W" + w + ".asset", new MainMenuOption { _sprite = new Sprite(), _title = "W" + w, _content = "" });
+            bundle.Add(path + "Medal Sets/W" + w + " Set.asset", new MedalSet { _index = w - 1, _world = new World { _color = Color.yellow },
+                _stages = Enumerable.Range(1, GameController.STAGES_PER_WORLD).Select(j => new Stage { _name = "Sunflower " + w + "-" + j }).ToArray() });
+        }
+        Host.RegisterBundle(Path.Combine(folder, "dlc", "worlds", "picnic"));
+        Host.RegisterBundle(Path.Combine(folder, "dlc", "worlds", "psychedelic"));
+        Host.StepUntil(() => Host.SceneRequests.Count > 0);
+    }
+
+    public static MainMenu Build()
+    {
+        RectTransform root = Ui("Main Menu", null);
+        root.gameObject.SetActive(false);
+        MainMenu menu = root.gameObject.AddComponent<MainMenu>();
+        Transform canvas = Ui("Canvas", root).gameObject.AddComponent<Canvas>().transform;
+        Ui("Voice Controller", root).gameObject.AddComponent<VoiceController>();
+        MainMenuPlayer player = Ui("Player", root).gameObject.AddComponent<MainMenuPlayer>();
+        player._particles = Ui("Particles", player.transform).gameObject;
+
+        menu._gameModeSubmenu = Submenu<GameModeSubmenu>(canvas, 11);
+        menu._stageSetSubmenu = Submenu<StageSetSubmenu>(canvas, 8, i => new MainMenuOption { _title = "Set " + i, _content = "", _object = Box() });
+        menu._medalModeSideSubmenu = Submenu<MedalModeSideSubmenu>(canvas, 2);
+        menu._cocoWorldSubmenu = Submenu<CocoWorldSubmenu>(canvas, GameController.REGULAR_WORLD_COUNT);
+        menu._chrissyWorldSubmenu = Submenu<ChrissyWorldSubmenu>(canvas, 0);
+        menu._optionsSubmenu = Submenu<OptionsSubmenu>(canvas, 10);
+
+        menu._messageMenu = Popup<MessageMenu>(canvas, 1);
+        menu._fileExistsMenu = Popup<FileExistsMenu>(canvas, 2, m => {
+            m._deckTemplate = Item(m.transform);
+            m._deckTemplate.gameObject.SetActive(false);
+        });
+        menu._stageSelectMenu = Popup<StageSelectMenu>(canvas, 0, m => {
+            ScrollView(m);
+            m._templateEntry = Fill(Item(m._gridLayoutGroup.transform).gameObject.AddComponent<MenuStageEntry>());
+            m._templateEntry.gameObject.SetActive(false);
+        });
+        menu._shuffleMenu = Popup<ShuffleMenu>(canvas, 2, m => {
+            m._deckLayoutGroup = Grid("Decks", m.transform, 0);
+            Image deck = Ui("Deck", m._deckLayoutGroup.transform).gameObject.AddComponent<Image>();
+            deck.gameObject.AddComponent<AudioSource>();
+            m._templateDeck = deck.gameObject.AddComponent<ShuffleDeckEntry>();
+            m._templateDeck._image = Ui("Card", deck.transform).gameObject.AddComponent<Image>();
+            m._templateDeck._masterDeck = Ui("Master Deck", m.transform);
+            Fill(m._templateDeck);
+        });
+        menu._worldMenu = Popup<WorldMenu>(canvas, GameController.STAGES_PER_WORLD);
+        menu._languageMenu = Popup<LanguageMenu>(canvas, 4, m => m._languages = (Language[])Enum.GetValues(typeof(Language)));
+        menu._skinsMenu = Popup<SkinsMenu>(canvas, 2, m => m._bottomBarGroup = Grid("Bottom", m.transform, 3));
+        menu._paletteMenu = Popup<PaletteMenu>(canvas, 0, m => {
+            m._templateImage = Item(m._gridLayoutGroup.transform).gameObject.AddComponent<RawImage>();
+            m._templateImage.gameObject.SetActive(false);
+        });
+        menu._leaderboardsMenu = Popup<LeaderboardsMenu>(canvas, 8, m => {
+            ScrollView(m);
+            m._leaderboardGroup = Grid("Rows", m.transform, 0);
+            m._templateEntry = Fill(Ui("Row", m._leaderboardGroup.transform).gameObject.AddComponent<LeaderboardsMenuEntry>());
+            m._templateEntry.gameObject.SetActive(false);
+        });
+        menu._achievementsMenu = Popup<AchievementsMenu>(canvas, 1, m => {
+            ScrollView(m);
+            m._achievementsGroup = Grid("Rows", m.transform, 0);
+            m._templateEntry = Fill(Ui("Row", m._achievementsGroup.transform).gameObject.AddComponent<AchievementsMenuEntry>());
+            m._templateEntry.gameObject.SetActive(false);
+        });
+        menu._audioSettingsMenu = Settings<AudioSettingsMenu>(canvas, 4);
+        menu._cameraSettingsMenu = Settings<CameraSettingsMenu>(canvas, 3, 1);
+        menu._visualSettingsMenu = Settings<VisualSettingsMenu>(canvas, 2, 5);
+        menu._switchSettingsMenu = Settings<SwitchSettingsMenu>(canvas, 3, 3, 2);
+
+        RectTransform gallery = Ui("Gallery", canvas);
+        gallery.gameObject.SetActive(false);
+        gallery.gameObject.AddComponent<AudioSource>();
+        menu._imageGallery = Fill(gallery.gameObject.AddComponent<ImageGallery>());
+        menu._imageGallery._images = new[] { new Sprite(), new Sprite(new Rect(0f, 0f, 1200f, 1800f)) };
+        SecretImage secret = gallery.gameObject.AddComponent<SecretImage>();
+        secret._secretImage = new Sprite();
+        secret._imageIndex = 1;
+
+        Fill(menu);
+        root.gameObject.SetActive(true);
+        return menu;
+    }
+
+    public static RectTransform Ui(string name, Transform parent)
+    {
+        RectTransform rect = new GameObject(name).AddComponent<RectTransform>();
+        if (parent != null) rect.SetParent(parent, false);
+        return rect;
+    }
+
+    /// <summary>A grid item with a text and an image, a child with an image, a text and an image inside it (bars, medals), and a second child (a bar's handle).</summary>
+    static RectTransform Item(Transform parent)
+    {
+        RectTransform item = Ui("Item", parent);
+        item.gameObject.AddComponent<TextMeshProUGUI>();
+        item.gameObject.AddComponent<Image>();
+        RectTransform inner = Ui("Inner", item);
+        inner.gameObject.AddComponent<Image>();
+        inner.gameObject.AddComponent<TextMeshProUGUI>();
+        Ui("Fill", inner).gameObject.AddComponent<Image>();
+        Ui("Handle", item);
+        return item;
+    }
+
+    static void ScrollView(Component menu)
+    {
+        Ui("Scroll View", menu.transform).gameObject.AddComponent<ScrollRect>().content = Ui("Content", menu.transform);
+    }
+
+    static GridLayoutGroup Grid(string name, Transform parent, int items)
+    {
+        GridLayoutGroup grid = Ui(name, parent).gameObject.AddComponent<GridLayoutGroup>();
+        for (int i = 0; i < items; i++) Item(grid.transform);
+        return grid;
+    }
+
+    /// <summary>Gives each empty UI field its own child object, and blank pictures, sounds and materials.</summary>
+    public static T Fill<T>(T component, int items = 2) where T : Component
+    {
+        foreach (FieldInfo field in component.GetType().GetFields())
+        {
+            Type type = field.FieldType;
+            if (field.GetValue(component) is UnityEngine.Object || type.IsArray) continue;
+            object value = type == typeof(GridLayoutGroup) ? Grid(field.Name, component.transform, items)
+                : type == typeof(MenuSfx) ? FirstScene.Blank(new MenuSfx())
+                : type == typeof(Sprite) ? new Sprite()
+                : type == typeof(AudioClip) ? new AudioClip(1f)
+                : type == typeof(Material) ? new Material()
+                : type == typeof(GameObject) ? Ui(field.Name, component.transform).gameObject
+                : type == typeof(RectTransform) ? Ui(field.Name, component.transform)
+                : type == typeof(CanvasGroup) || type.Namespace == "TMPro" || type.Namespace == "UnityEngine.UI" ? Ui(field.Name, component.transform).gameObject.AddComponent(type)
+                : null;
+            if (value is RectTransform rect)
+            {
+                rect.gameObject.AddComponent<CanvasGroup>();
+                rect.gameObject.AddComponent<Image>();
+            }
+            if (value != null) field.SetValue(component, value);
+        }
+        return component;
+    }
+
+    static T Submenu<T>(Transform canvas, int count, Func<int, MainMenuOption> option = null) where T : MainMenuSubmenu
+    {
+        RectTransform rect = Ui(typeof(T).Name, canvas);
+        rect.gameObject.SetActive(false);
+        T submenu = rect.gameObject.AddComponent<T>();
+        Ui("Pivot", Ui("Icon", rect));
+        submenu._options = Enumerable.Range(0, count)
+            .Select(i => option?.Invoke(i) ?? new MainMenuOption { _sprite = new Sprite(), _title = "Option " + i, _content = "" }).ToArray();
+        submenu._unavailableOptionsSteam = new int[0];
+        return submenu;
+    }
+
+    /// <summary>The stage set box that a stage set's icon holds; it opens before the run starts.</summary>
+    static GameObject Box()
+    {
+        return Host.Asset("Box", o => {
+            GameObject glow = new GameObject("Glow");
+            glow.transform.SetParent(o.transform, false);
+            glow.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+            StageSetBox box = o.AddComponent<StageSetBox>();
+            box._glow = glow.transform;
+            box._tops = new Transform[0];
+            o.AddComponent<RotateMenu>();
+        });
+    }
+
+    static T Popup<T>(Transform canvas, int items, Action<T> setup = null) where T : PopUpMenu
+    {
+        RectTransform rect = Ui(typeof(T).Name, canvas);
+        rect.gameObject.SetActive(false);
+        T menu = rect.gameObject.AddComponent<T>();
+        menu._gridLayoutGroup = Grid("Grid", rect, items);
+        setup?.Invoke(menu);
+        return Fill(menu, items);
+    }
+
+    static T Settings<T>(Transform canvas, params int[] rows) where T : SettingsMenu
+    {
+        return Popup<T>(canvas, 0, m => {
+            m._portionGroups = rows.Select(n => Grid("Portion", m.transform, n)).ToArray();
+            m._gridLayoutGroup = m._portionGroups[0];
+            m._bottomBarGroup = Grid("Bottom", m.transform, 2);
+        });
     }
 }
