@@ -90,6 +90,26 @@ public class MainMenuTests
         Assert.Empty(Host.Errors);
     }
 
+    /// <summary>MainMenu opens on this submenu only in the demo build; here it is opened as that build would.</summary>
+    [Fact]
+    public void DemoSubmenuStartsTheDemoGroupFromItsFirstStage()
+    {
+        MainMenu menu = Open(d => d._arcadeRunData[0] = new DefaultRunData { StageIndex = 2 });
+        DemoSubmenu demo = (DemoSubmenu)menu._demoSubmenu;
+        demo._demoGroup = StageHelper._helper._stageSetGroups[2];
+
+        menu.SetSubmenu(demo, true);
+        Host.Step(40);
+        Tap(Confirm);
+        WaitForScene("Main Scene");
+
+        Assert.Contains("Main Scene", Host.SceneRequests);
+        Assert.Same(demo._demoGroup, Game._stageSetGroup);
+        Assert.Equal(0, Game.GameData._arcadeRunData[0].StageIndex);
+        Assert.Equal(0, Game._stageIndex);
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact]
     public void LockedStageSetIsRefused()
     {

@@ -360,6 +360,7 @@ public static class MainMenuScene
         menu._cocoWorldSubmenu = Submenu<CocoWorldSubmenu>(canvas, GameController.REGULAR_WORLD_COUNT);
         menu._chrissyWorldSubmenu = Submenu<ChrissyWorldSubmenu>(canvas, 0);
         menu._optionsSubmenu = Submenu<OptionsSubmenu>(canvas, 10);
+        menu._demoSubmenu = Submenu<DemoSubmenu>(canvas, 4, i => new MainMenuOption { _title = "Demo " + i, _content = "", _object = Box() });
 
         menu._messageMenu = Popup<MessageMenu>(canvas, 1);
         menu._fileExistsMenu = Popup<FileExistsMenu>(canvas, 2, m => {
