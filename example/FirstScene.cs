@@ -192,7 +192,7 @@ public static class FirstScene
     /// </summary>
     public static T Blank<T>(T asset)
     {
-        foreach (FieldInfo field in typeof(T).GetFields())
+        foreach (FieldInfo field in asset.GetType().GetFields())
         {
             Type type = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
             UnityEngine.Object blank = type == typeof(AudioClip) ? new AudioClip(1f)

@@ -64,7 +64,7 @@ namespace UnityEngine {
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject sourceRoot = original as GameObject ?? (original as Component)?.gameObject;
 			if (sourceRoot is null) {
-				Object copy = (Object)CopyPlain(original, new Dictionary<object, object>(), true);
+				Object copy = (Object)CopyPlain(original, new Dictionary<object, object>());
 				copy._name = original._name + "(Clone)";
 				return copy;
 			}
@@ -161,7 +161,7 @@ namespace UnityEngine {
 			return value;
 		}
 
-		private static object CopyPlain(object source, Dictionary<object, object> map, bool top) {
+		private static object CopyPlain(object source, Dictionary<object, object> map) {
 			object copy = RuntimeHelpers.GetUninitializedObject(source.GetType());
 			foreach (FieldInfo f in Fields(source.GetType())) {
 				if (!f.IsStatic) f.SetValue(copy, IsNotSerialized(f) ? f.GetValue(source) : CopyValue(f.GetValue(source), map, 1));

@@ -253,7 +253,7 @@ public static class TestGame
     /// </summary>
     public static T Fill<T>(T component) where T : Component
     {
-        typeof(FirstScene).GetMethod("Blank").MakeGenericMethod(component.GetType()).Invoke(null, new object[] { component });
+        FirstScene.Blank(component);
         foreach (System.Reflection.FieldInfo field in component.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
         {
             Type type = field.FieldType;
