@@ -56,11 +56,11 @@ public class MessageMenu : PopUpMenu
 
 	protected override bool OnBeforeDisappeared(bool confirmed)
 	{
-		// Only when the last queued message closes does the main menu move on to the game-mode
-		// submenu; earlier closes leave the submenu as it is.
+		// Only when the last queued message closes does the main menu move on to the demo
+		// submenu (in the demo) or the game-mode submenu; earlier closes leave the submenu as it is.
 		if (_messagesToShow.Count == 0)
 		{
-			MainMenu._menu.SetSubmenu(MainMenu._menu._gameModeSubmenu, instant: false);
+			MainMenu._menu.SetSubmenu(DemoController.Enabled ? MainMenu._menu._demoSubmenu : MainMenu._menu._gameModeSubmenu, instant: false);
 		}
 		return true;
 	}

@@ -72,11 +72,11 @@ public class SkinsHelper : MonoBehaviour {
     public void UpdateSkins(int p1PatternId, int p2PatternId, int p1ColorId, int p2ColorId) {
         GameController._controller._p1Mat.SetTexture(
             "_PatternTex",
-            _patterns.FirstOrDefault(o => o._id == p1PatternId)._texture
+            (_patterns.FirstOrDefault(o => o._id == p1PatternId) ?? _patterns[0])._texture
         );
         GameController._controller._p2Mat.SetTexture(
             "_PatternTex",
-            _patterns.FirstOrDefault(o => o._id == p2PatternId)._texture
+            (_patterns.FirstOrDefault(o => o._id == p2PatternId) ?? _patterns[0])._texture
         );
         
         GameController._controller._p1Mat.SetColor(

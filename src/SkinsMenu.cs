@@ -241,10 +241,10 @@ public class SkinsMenu : PopUpMenu
 
     private void UpdateUI()
     {
-        // If an id has no match, FirstOrDefault returns the default, and the field reads below
-        // would then fail for a reference type.
-        var pattern1 = SkinsHelper._helper._patterns.FirstOrDefault(o => o._id == _p1PatternId);
-        var pattern2 = SkinsHelper._helper._patterns.FirstOrDefault(o => o._id == _p2PatternId);
+        // A pattern id that no entry has (its add-on was removed) shows the first pattern, as
+        // SkinsHelper.UpdateSkins does; color ids must exist in their array.
+        var pattern1 = SkinsHelper._helper._patterns.FirstOrDefault(o => o._id == _p1PatternId) ?? SkinsHelper._helper._patterns[0];
+        var pattern2 = SkinsHelper._helper._patterns.FirstOrDefault(o => o._id == _p2PatternId) ?? SkinsHelper._helper._patterns[0];
         var color1 = SkinsHelper._helper._colors.FirstOrDefault(o => o._id == _p1ColorId);
         var color2 = SkinsHelper._helper._colors.FirstOrDefault(o => o._id == _p2ColorId);
 

@@ -19,7 +19,7 @@ namespace UnityEngine {
 		public float decayTime { get; set; } = 1.49f;
 	}
 
-	/// <summary>Play sets isPlaying until Stop (Pause and UnPause switch it); time advances with unscaled frame time, and a clip that doesn't loop stops at its length (a clip of length 0 plays until stopped).</summary>
+	/// <summary>Play sets isPlaying until Stop (Pause and UnPause switch it); time advances with unscaled frame time, and a clip that doesn't loop stops at its length (a clip of length 0 plays until stopped). With playOnAwake and a clip, it plays each time it becomes enabled in an active object.</summary>
 	public sealed class AudioSource : Behaviour {
 		[NonSerialized] private bool _playing;
 		[NonSerialized] private bool _paused;
@@ -40,6 +40,10 @@ namespace UnityEngine {
 			_paused = false;
 			_time = 0f;
 			_lastTime = Time.unscaledTime;
+		}
+
+		internal void Enable() {
+			if (playOnAwake && clip != null) Play();
 		}
 
 		public void Stop() {

@@ -123,11 +123,12 @@ namespace UnityEngine {
 			else if (wasActive && !activeInHierarchy) Deactivate();
 		}
 
-		/// <summary>Runs Awake and OnEnable on every behaviour of the tree that is now active in the hierarchy, parents before children.</summary>
+		/// <summary>Runs Awake and OnEnable on every behaviour of the tree that is now active in the hierarchy, parents before children; enabled audio sources play on awake.</summary>
 		internal void Activate() {
 			if (!activeInHierarchy || _destroyed) return;
 			foreach (Component c in _components.ToArray()) {
 				if (c is MonoBehaviour mb && !mb._destroyed && activeInHierarchy) mb.Wake();
+				else if (c is AudioSource source && source.enabled && !source._destroyed && activeInHierarchy) source.Enable();
 			}
 			foreach (Transform child in _transform._children.ToArray()) {
 				if (child.gameObject._activeSelf) child.gameObject.Activate();

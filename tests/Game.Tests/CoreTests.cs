@@ -382,5 +382,18 @@ public class CoreTests
 
         Assert.Empty(Host.Errors);
         Assert.Same(SkinsHelper._helper._patterns[0]._texture, GameController._controller._p1Mat.GetTexture("_PatternTex"));
+
+        // Options → skins shows the first pattern, and Cancel closes the menu again.
+        GameController._controller.GameData._showedIntroMessage = true;
+        GameController.SaveGameData();
+        MainMenu menu = MainMenuScene.Build();
+        Host.Step(40);
+        MainMenuScene.PickMode(-3);
+        MainMenuScene.PickMode(6);
+        Assert.Same(SkinsHelper._helper._patterns[0]._texture, menu._skinsMenu._p1Pattern.texture);
+        MainMenuScene.Tap(MainMenuScene.Cancel);
+
+        Assert.False(menu._skinsMenu.gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
     }
 }

@@ -593,10 +593,9 @@ public class PropTests
     public void LoopingStageSoundPitchFollowsSpeedAndPauseSilencesIt()
     {
         GameObject stage = Mech.Stage(s => Mech.Add<LoopingStageSound>(s, set: l => {
-            l.gameObject.AddComponent<AudioSource>().loop = true; l._maxSpeedPerStep = 0.2f; l._minPitch = 0.5f; l._maxPitch = 1.5f;
+            var source = l.gameObject.AddComponent<AudioSource>(); source.clip = new AudioClip(); source.loop = true; l._maxSpeedPerStep = 0.2f; l._minPitch = 0.5f; l._maxPitch = 1.5f;
             var move = l.gameObject.AddComponent<MoveWithCurve>(); move._curve = Mech.Ramp(5); move._duration = 1; }));
         var audio = stage.GetComponentInChildren<AudioSource>();
-        audio.Play();
         Mech.Start(0.5f);
         Assert.Equal(0.75f, audio.pitch, 3);
         Mech.Pause(stage);
