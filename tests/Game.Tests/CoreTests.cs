@@ -384,10 +384,7 @@ public class CoreTests
         Assert.Same(SkinsHelper._helper._patterns[0]._texture, GameController._controller._p1Mat.GetTexture("_PatternTex"));
 
         // Options → skins shows the first pattern, and Cancel closes the menu again.
-        GameController._controller.GameData._showedIntroMessage = true;
-        GameController.SaveGameData();
-        MainMenu menu = MainMenuScene.Build();
-        Host.Step(40);
+        MainMenu menu = MainMenuScene.Show();
         MainMenuScene.PickMode(-3);
         MainMenuScene.PickMode(6);
         Assert.Same(SkinsHelper._helper._patterns[0]._texture, menu._skinsMenu._p1Pattern.texture);

@@ -300,6 +300,12 @@ public static class MainMenuScene
     {
         if (sunflower) BootWithSunflower();
         else TestGame.Boot();
+        return Show(data, introShown, game);
+    }
+
+    /// <summary>Open over a game already booted.</summary>
+    public static MainMenu Show(Action<GameData> data = null, bool introShown = true, Action game = null)
+    {
         TestGame.AddStages();
         game?.Invoke();
         MainMenu._cachedSubmenuIndex = -1;
