@@ -34,7 +34,7 @@ namespace UnityEngine {
 					if (value) mb.Enable();
 					else mb.Disable();
 				}
-				else if (value && this is AudioSource source && !_destroyed && _gameObject is not null && _gameObject.activeInHierarchy) source.Enable();
+				else if (this is AudioSource source && isActiveAndEnabled && !_destroyed) source.Enable();
 			}
 		}
 

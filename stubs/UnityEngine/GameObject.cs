@@ -128,7 +128,7 @@ namespace UnityEngine {
 			if (!activeInHierarchy || _destroyed) return;
 			foreach (Component c in _components.ToArray()) {
 				if (c is MonoBehaviour mb && !mb._destroyed && activeInHierarchy) mb.Wake();
-				else if (c is AudioSource source && source.enabled && !source._destroyed && activeInHierarchy) source.Enable();
+				else if (c is AudioSource source && source.isActiveAndEnabled && !source._destroyed) source.Enable();
 			}
 			foreach (Transform child in _transform._children.ToArray()) {
 				if (child.gameObject._activeSelf) child.gameObject.Activate();
