@@ -26,7 +26,11 @@ public class AchievementOverlay : MonoBehaviour {
     #region MonoBehaviour Implementation
 
     private void Awake() {
-        Destroy(gameObject);
+        // Only the first overlay is kept across scene loads; a later copy removes itself.
+        if (_overlay != null) {
+            Destroy(gameObject);
+            return;
+        }
         _overlay = this;
         DontDestroyOnLoad(this);
     }

@@ -58,8 +58,10 @@ public class CocoAnimation : MonoBehaviour
             _rectTrans.DOAnchorPos(_onscreenPos, _moveDuration);
         }
 
-        // Each call starts a new hop loop and overwrites the handle, so calling this twice without
-        // MoveOffscreen leaves an earlier loop running.
+        // An earlier hop loop is stopped first, so only one loop runs and MoveOffscreen stops it.
+        if (_jumpRoutine != null) {
+            StopCoroutine(_jumpRoutine);
+        }
         _jumpRoutine = StartCoroutine(JumpRoutine());
     }
 

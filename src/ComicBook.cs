@@ -35,9 +35,8 @@ public class ComicBook : MonoBehaviour
         int pageCount = _pages.Length;
         for (int i = 0; i < pageCount; i++)
         {
-            // The start height is world Y, but the loop writes local Y, so the two only match when
-            // the parent has no offset or scale.
-            float startY = _pages[i].transform.position.y;
+            // The start height is local Y, as the loop writes it.
+            float startY = _pages[i].transform.localPosition.y;
             // Example: _baseY 0 and _yPadding 0.01 give end heights 0.01, 0.02, 0.03, so later
             // pages stack above earlier ones.
             float endY = _baseY + (_yPadding * (i+1));

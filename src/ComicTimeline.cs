@@ -45,9 +45,10 @@ public class ComicTimeline : MonoBehaviour {
     #region MonoBehaviour Implementation
 
     private void Start() {
-        // Both routines only ever inspect the first entry, so events must be in timestamp order;
-        // only this list is sorted here, the audio list is used in inspector order.
+        // Both routines only ever inspect the first entry, so both lists are put in timestamp
+        // order.
         _comicEvents = _comicEvents.OrderBy(o => o._timestamp).ToList();
+        _audioEvents = _audioEvents.OrderBy(o => o._timestamp).ToList();
 
         // Add audio sources.
         _sfxSource = gameObject.AddComponent<AudioSource>();

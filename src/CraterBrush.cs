@@ -236,8 +236,9 @@ public class CraterBrush : MonoBehaviour
 				}
 			}
 		}
-		// Only Sx sets the crater extent, covering Sx/2 samples either side of the centre.
-		this.doPerfectCrater(array, heightMapAll, Sx, meshsize, pv[0], pv[1]);
+		// Only Sx sets the crater extent, covering Sx/2 samples either side of the centre; the
+		// window's Sz clips it along the second index.
+		this.doPerfectCrater(array, heightMapAll, Sx, Sz, meshsize, pv[0], pv[1]);
 		for (int k = 0; k < Sx; k++)
 		{
 			for (int l = 0; l < Sz; l++)
@@ -270,9 +271,10 @@ public class CraterBrush : MonoBehaviour
 		}
 	}
 
-	private void doPerfectCrater(float[,] heightMap, float[,] heightMapAll, int Sx, int meshsize, int Px, int Py)
+	private void doPerfectCrater(float[,] heightMap, float[,] heightMapAll, int Sx, int Sz, int meshsize, int Px, int Py)
 	{
 		int num = Sx / 2;
+		int numZ = Sz / 2;
 		for (int i = -num; i < num; i++)
 		{
 			for (int j = -num; j < num; j++)
@@ -304,9 +306,9 @@ public class CraterBrush : MonoBehaviour
 				num2 /= 4.0;
 				int num10 = Px + i;
 				int num11 = Py + j;
-				if (num10 >= 0 && num10 < meshsize && num11 >= 0 && num11 < meshsize)
+				if (num10 >= 0 && num10 < meshsize && num11 >= 0 && num11 < meshsize && j + numZ >= 0 && j + numZ < Sz)
 				{
-					heightMap[i + num, j + num] = (float)num2 + heightMap[i + num, j + num];
+					heightMap[i + num, j + numZ] = (float)num2 + heightMap[i + num, j + numZ];
 				}
 			}
 		}

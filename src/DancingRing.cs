@@ -57,12 +57,12 @@ public class DancingRing : StageMechanic {
     /// Adjusts the rotation
     /// </summary>
     private void AdjustRotation() {
-        // Both axes follow a smoothed ping-pong over one time unit. The second axis is half a unit
-        // out of phase, so the tilt sweeps around the ring's corners.
+        // Both tilt axes (x and z) follow a smoothed ping-pong over one time unit. The second axis
+        // is half a unit out of phase, so the tilt sweeps around the ring's corners.
         float x = (MathHelper.SmoothLerpAmount(Mathf.PingPong(_timer, 1f)) - 0.5f) * (_angle);
         // The tilt stays within plus or minus half of _angle degrees.
         float z = (MathHelper.SmoothLerpAmount(Mathf.PingPong(_timer + 0.5f, 1f)) - 0.5f) * (_angle);
-        Quaternion rot = _baseRot * Quaternion.Euler(x, z, 0);
+        Quaternion rot = _baseRot * Quaternion.Euler(x, 0, z);
 
         // Without a rigidbody the transform is set directly, which is also how the pose is set
         // before physics starts.

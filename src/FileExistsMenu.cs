@@ -241,7 +241,7 @@ public class FileExistsMenu : PopUpMenu
 		{
 			// Stacks each active panel one panel size below the previous, starting at the common
 			// stats position.
-			stats[index].GetComponent<RectTransform>().anchoredPosition = _statsBasePos - _statsSize * index;
+			stats[index].GetComponent<RectTransform>().anchoredPosition = _statsBasePos - new Vector2(0f, _statsSize.y) * index;
 		}
 		// Grows the box by the change in row count only, e.g. going from 1 to 2 rows adds one
 		// panel height; the selection bar and grid move down by the same amount.

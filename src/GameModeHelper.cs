@@ -67,7 +67,7 @@ public static class GameModeHelper {
 	}
 
 	public static IRunData[] GetAllRunData() {
-		return GetAllRunData(GameController._controller._stageSetGroup._index);
+		return GetAllRunData(GetStageSetGroupIndex());
 	}
 
 	public static IRunData[] GetAllRunData(int difficultyIndex) {

@@ -247,16 +247,17 @@ public class GetMedalMenu : PopUpMenu
 	protected override void OnAfterDisappeared(bool confirmed)
 	{
 		bool flag = (_menuItemCount == 2 && base._selectionIndex == 1) || (_menuItemCount == 3 && base._selectionIndex == 2);
-		if (!flag)
+		if (confirmed && !flag)
 		{
 			// The cursor is locked again only when gameplay continues, not when going back to the
-			// main menu.
+			// main menu by the option or by cancelling.
 			Cursor.lockState = CursorLockMode.Locked;
 		}
 		_medalCopies.ForEach(delegate(Image o)
 		{
-			Object.Destroy(o);
+			Object.Destroy(o.gameObject);
 		});
+		_medalCopies.Clear();
 		base.gameObject.SetActive(false);
 	}
 }

@@ -77,8 +77,8 @@ public class IncrementPlatform : StageMechanic {
             }
         }
         transform.position = GetPosition(_posOnPath);
-        // Rotated while on the vertical run, so the platform turns at the corners.
-        transform.rotation = _posOnPath * 2 < _pathXAmount ? _baseRotation : _rotatedRotation;
+        // Rotated while on the vertical run of either half, so the platform turns at the corners.
+        transform.rotation = _posOnPath * 2 % 1 < _pathXAmount ? _baseRotation : _rotatedRotation;
 
         PlayerIndex playerIndex = GetComponentInParent<InstantiatedStage>()._playerIndex;
         yield return new WaitForStageStart(playerIndex);
@@ -104,7 +104,7 @@ public class IncrementPlatform : StageMechanic {
         }
 
         _rigidbody.MovePosition(GetPosition(_posOnPath));
-        Quaternion rot = _posOnPath * 2 < _pathXAmount ? _baseRotation : _rotatedRotation;
+        Quaternion rot = _posOnPath * 2 % 1 < _pathXAmount ? _baseRotation : _rotatedRotation;
         _rigidbody.MoveRotation(Quaternion.Lerp(_rigidbody.rotation, rot, 5 * Time.fixedDeltaTime));
     }
 

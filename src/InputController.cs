@@ -67,6 +67,12 @@ public class InputController : MonoBehaviour
 
     private void OnDestroy()
     {
+        // A copy that destroyed itself in Awake never ran Start and has no players.
+        if (_inputPlayers == null)
+        {
+            return;
+        }
+
         foreach (Rewired.Player player in _inputPlayers.Values)
         {
             player.controllers.ControllerAddedEvent -= OnControllerAdded;

@@ -22,14 +22,11 @@ public class LeaderboardsController : MonoBehaviour
     /// </summary>
     public System.Action<LeaderboardEntry[]> OnLeaderboardEntriesReceived;
 
-    private CallResult<LeaderboardFindResult_t> _onLeaderboardFound;
     private CallResult<LeaderboardScoresDownloaded_t> _onLeaderboardScoresDownloaded;
     private CallResult<LeaderboardScoreUploaded_t> _onLeaderboardScoreUploaded;
 
-    private bool _leaderboardAvailable;
     private bool _leaderboardEntriesAvailable;
 
-    private SteamLeaderboard_t _leaderboard;
     private SteamLeaderboardEntries_t _leaderboardEntries;
     private int _leaderboardEntriesCount;
 
@@ -51,7 +48,6 @@ public class LeaderboardsController : MonoBehaviour
             return;
         }
 
-        _onLeaderboardFound = CallResult<LeaderboardFindResult_t>.Create();
         _onLeaderboardScoresDownloaded = CallResult<LeaderboardScoresDownloaded_t>.Create();
         _onLeaderboardScoreUploaded = CallResult<LeaderboardScoreUploaded_t>.Create();
     }
@@ -83,18 +79,19 @@ public class LeaderboardsController : MonoBehaviour
     private IEnumerator SetLeaderboardScoreRoutine(LeaderboardId leaderboardId, int score)
     {
         var leaderboardName = leaderboardId.ToString();
-        // Lookup and download share _leaderboard and _leaderboardAvailable, so a concurrent upload
-        // and download can overwrite each other's handle.
-        yield return StartCoroutine(FindLeaderboardRoutine(leaderboardName));
+        // Each lookup hands its own board back, so a download looking up another board at the same
+        // time cannot change it.
+        SteamLeaderboard_t? leaderboard = null;
+        yield return StartCoroutine(FindLeaderboardRoutine(leaderboardName, o => leaderboard = o));
 
-        if (!_leaderboardAvailable)
+        if (leaderboard == null)
         {
             Debug.LogError("Uploading score " + score + " to " + leaderboardName + " failed!");
             yield break;
         }
 
         var handle =
-            SteamUserStats.UploadLeaderboardScore(_leaderboard,
+            SteamUserStats.UploadLeaderboardScore(leaderboard.Value,
                 ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, score, null, 0);
 
         // The coroutine ends here; the upload result arrives later, so Uploading clears before
@@ -123,9 +120,10 @@ public class LeaderboardsController : MonoBehaviour
     private IEnumerator GetLeaderboardScoresRoutine(LeaderboardId leaderboardId, LeaderboardType leaderboardType)
     {
         var leaderboardName = leaderboardId.ToString();
-        yield return StartCoroutine(FindLeaderboardRoutine(leaderboardName));
+        SteamLeaderboard_t? leaderboard = null;
+        yield return StartCoroutine(FindLeaderboardRoutine(leaderboardName, o => leaderboard = o));
 
-        if (!_leaderboardAvailable)
+        if (leaderboard == null)
         {
             Debug.LogError("Downloading scores from " + leaderboardName + " failed!");
             yield break;
@@ -153,7 +151,7 @@ public class LeaderboardsController : MonoBehaviour
         // wait at once.
         _leaderboardEntriesAvailable = false;
 
-        var handle = SteamUserStats.DownloadLeaderboardEntries(_leaderboard, dataRequest, minUsers, maxUsers);
+        var handle = SteamUserStats.DownloadLeaderboardEntries(leaderboard.Value, dataRequest, minUsers, maxUsers);
         _onLeaderboardScoresDownloaded.Set(handle, OnLeaderboardScoreDownloaded);
 
         // Unscaled time keeps the 10 second limit working while the game is paused with timeScale
@@ -193,17 +191,25 @@ public class LeaderboardsController : MonoBehaviour
         OnLeaderboardEntriesReceived?.Invoke(leaderboardEntries.ToArray());
     }
 
-    private IEnumerator FindLeaderboardRoutine(string leaderboardName)
+    private IEnumerator FindLeaderboardRoutine(string leaderboardName, Action<SteamLeaderboard_t> onFound)
     {
-        _leaderboardAvailable = false;
+        var leaderboardAvailable = false;
 
         var handle = SteamUserStats.FindLeaderboard(leaderboardName);
-        _onLeaderboardFound.Set(handle, OnLeaderboardFound);
+        // A call result of its own for each lookup, so a second lookup cannot replace this one's
+        // pending result.
+        CallResult<LeaderboardFindResult_t>.Create().Set(handle, (pCallback, failure) =>
+        {
+            leaderboardAvailable = OnLeaderboardFound(pCallback, failure);
+            if (leaderboardAvailable)
+            {
+                onFound(pCallback.m_hSteamLeaderboard);
+            }
+        });
 
-        // Gives up after about 10 seconds; callers then see _leaderboardAvailable false and log a
-        // failure.
+        // Gives up after about 10 seconds; callers then have no board and log a failure.
         var timeOut = 10f;
-        while (!_leaderboardAvailable && timeOut > 0f)
+        while (!leaderboardAvailable && timeOut > 0f)
         {
             timeOut -= Time.unscaledDeltaTime;
             yield return null;
@@ -234,29 +240,29 @@ public class LeaderboardsController : MonoBehaviour
         return new Texture2D(0, 0);
     }
 
-    private void OnLeaderboardFound(LeaderboardFindResult_t pCallback, bool failure)
+    private bool OnLeaderboardFound(LeaderboardFindResult_t pCallback, bool failure)
     {
         try
         {
             if (!SteamManager.Initialized)
             {
-                return;
+                return false;
             }
 
-            // Zero means Steam answered but no board has this name; the flag stays false and the
-            // wait runs to timeout.
+            // Zero means Steam answered but no board has this name; the lookup stays unanswered
+            // and its wait runs to timeout.
             if (pCallback.m_bLeaderboardFound == 0)
             {
                 Debug.Log("Leaderboard could not be found");
-                return;
+                return false;
             }
 
-            _leaderboardAvailable = true;
-            _leaderboard = pCallback.m_hSteamLeaderboard;
+            return true;
         }
         catch (Exception e)
         {
             Debug.LogError(e);
+            return false;
         }
     }
 

@@ -58,8 +58,9 @@ public class LeaderboardsMenu : PopUpMenu {
         float contentHeight = _scrollView.content.sizeDelta.y;
 
         // Normalized position moves by a fixed amount of pixels per frame, scaled by _scrollSpeed.
-        // If the content is exactly as tall as the viewport the divisor is zero.
-        _scrollView.verticalNormalizedPosition = Mathf.Clamp01(_scrollView.verticalNormalizedPosition + (vertical / (contentHeight - scrollHeight) * _scrollSpeed));
+        // Content exactly as tall as the viewport has nothing to scroll.
+        if (contentHeight != scrollHeight)
+            _scrollView.verticalNormalizedPosition = Mathf.Clamp01(_scrollView.verticalNormalizedPosition + (vertical / (contentHeight - scrollHeight) * _scrollSpeed));
 
         float target = LeaderboardsController._controller.Downloading ? 1.0f : 0.0f;
 

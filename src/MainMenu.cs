@@ -266,9 +266,10 @@ public class MainMenu : MonoBehaviour
         foreach (var decoration in world._decorations)
             Instantiate(decoration);
 
-        // Turns off the first child AudioSource when the moon world is shown.
+        // Turns off the first child AudioSource when the moon world is shown; the menu's own
+        // sources added above are not children.
         if (condition)
-            GetComponentsInChildren<AudioSource>().First().enabled = false;
+            GetComponentsInChildren<AudioSource>().First(o => o.gameObject != gameObject).enabled = false;
     }
 
     private IEnumerator Start()

@@ -71,6 +71,8 @@ public class MatrixBullet : StageMechanic
             transform.rotation = _startRotation;
             _translation = Vector3.zero;
 
+            // Off again through each fire delay, as in the first cycle.
+            ps.gameObject.SetActive(false);
             ps.Play();
             yield return new WaitForSecondsStageMechanic(this, _fireDelay);
             ps.gameObject.SetActive(true);

@@ -1,6 +1,7 @@
 using Edelweiss.Coroutine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -160,8 +161,8 @@ public class MazeFloorShifter : StageMechanic
     private string Reverse(string command)
     {
         // Uses digits as temporary marks so r and l, and u and d, swap rather than overwrite each
-        // other; "ru" becomes "ld".
-        return command.Replace('r', '1').Replace('l', '2').Replace('u', '3').Replace('d', '4').Replace('1', 'l').Replace('2', 'r').Replace('3', 'd').Replace('4', 'u');
+        // other, and runs the commands backwards; "ru" becomes "dl".
+        return new string(command.Replace('r', '1').Replace('l', '2').Replace('u', '3').Replace('d', '4').Replace('1', 'l').Replace('2', 'r').Replace('3', 'd').Replace('4', 'u').Reverse().ToArray());
     }
 
 

@@ -72,9 +72,9 @@ public class MovingCube : StageMechanic
 		float timer = 0f;
 		while (timer < _duration)
 		{
-			timer = Mathf.Min(timer + Time.deltaTime, _duration);
-			// Degrees per fixed step for a 90-degree turn over _duration, while the timer advances
-			// by Time.deltaTime.
+			timer = Mathf.Min(timer + Time.fixedDeltaTime, _duration);
+			// Degrees per fixed step for a 90-degree turn over _duration, as the timer advances by
+			// the fixed step too.
 			float rotationAmount = (90f * Time.fixedDeltaTime) / _duration;
 			transform.RotateAround(pivot, Vector3.forward, -rotationAmount);
 

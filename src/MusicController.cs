@@ -107,6 +107,8 @@ public class MusicController : MonoBehaviour
 			this._targetVolume = Mathf.Lerp(startVolume, endVolume, t);
 			yield return null;
 		}
+		// A zero duration skips the loop, so the end level is set here.
+		this._targetVolume = endVolume;
 		yield break;
 	}
 

@@ -18,10 +18,11 @@ public static class RigidbodyExtensions
 
     public static void Resume(this Rigidbody rb)
     {
-        // Throws if the body was never paused, since there is no saved entry.
+        // Throws if the body was never paused, since there is no saved entry. The body stops being
+        // kinematic first, since a kinematic body ignores velocities.
+        rb.isKinematic = false;
         rb.velocity = _rigidbodyData[rb].Velocity;
         rb.angularVelocity = _rigidbodyData[rb].AngularVelocity;
-        rb.isKinematic = false;
     }
 }
 

@@ -25,13 +25,14 @@ public class SetLocalizedText : MonoBehaviour {
     private void UpdateText() {
         var textMeshProUGUI = GetComponent<TextMeshProUGUI>();
         
-        // With _text empty, the label's current text is used as the key; after the first pass that
-        // is already localized text.
+        // With _text empty, the label's current text is used as the key, and kept as the key for
+        // later passes, when the label holds localized text.
         string textToLocalize = textMeshProUGUI.text;
 
         if (!string.IsNullOrEmpty(_text)) {
             textToLocalize = _text;
         }
+        _text = textToLocalize;
 
         textMeshProUGUI.text = LocalizationController.LocalizeText(textToLocalize);
     }

@@ -191,7 +191,7 @@ public class SkinsMenu : PopUpMenu
                 case 1:
                     // Preview applies the live skins and closes without saving, so settings keep
                     // their old ids.
-                    SkinsHelper._helper.UpdateSkins();
+                    SkinsHelper._helper.UpdateSkins(_p1PatternId, _p2PatternId, _p1ColorId, _p2ColorId);
                     base.Confirm();
                     break;
                 // Save button

@@ -139,10 +139,10 @@ public class StageHelper: MonoBehaviour {
         var stagesArray = GameController._controller._stageSetGroup._stageSet._stages;
         // Checks the arcade set first, then the encore set. Returns -1 if in neither, and an index
         // from either set looks the same to the caller.
-        int setIndex = Array.IndexOf(stagesArray, stage);
+        int setIndex = Array.FindIndex(stagesArray, o => o._stage == stage);
         if (setIndex == -1) {
             var encoreStagesArray = GameController._controller._stageSetGroup._encoreSet._stages;
-            setIndex = Array.IndexOf(encoreStagesArray, stage);
+            setIndex = Array.FindIndex(encoreStagesArray, o => o._stage == stage);
         }
 
         return setIndex;

@@ -44,7 +44,7 @@ public class StageLoader : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		if (Input.GetKey(KeyCode.Alpha1))
+		if (Input.GetKeyDown(KeyCode.Alpha1))
 		{
 			ResetValues();
 			_stage1.SetActive(true);
@@ -52,7 +52,7 @@ public class StageLoader : MonoBehaviour
 			_stage3.SetActive(false);
 		}
 		
-		if (Input.GetKey(KeyCode.Alpha2))
+		if (Input.GetKeyDown(KeyCode.Alpha2))
 		{
 			ResetValues();
 			_stage1.SetActive(false);
@@ -60,7 +60,7 @@ public class StageLoader : MonoBehaviour
 			_stage3.SetActive(false);
 		}
 		
-		if (Input.GetKey(KeyCode.Alpha3))
+		if (Input.GetKeyDown(KeyCode.Alpha3))
 		{
 			ResetValues();
 			_stage1.SetActive(false);

@@ -30,6 +30,10 @@ public class TextAniGameOver : TextAniBase
 	protected override IEnumerator AnimateTextRoutine()
 	{
 		_text.alpha = 0;
+		// Started in the frame the object is enabled, it waits for Start's end-of-frame setup of
+		// the letters.
+		while (_initVerts == null)
+			yield return null;
 		// Polls until the mesh has vertex data; the same array is then shared by every letter
 		// routine.
 		Vector3[] verts = null;
@@ -92,7 +96,7 @@ public class TextAniGameOver : TextAniBase
 			for(int i = 0; i < 4; ++i)
 			{
 				verts[index * 4 + i] = _initVerts[index][i] + Vector3.up * Mathf.Lerp(100, 0, ani);
-				int materialReferenceIndex = _text.textInfo.characterInfo[i].materialReferenceIndex;
+				int materialReferenceIndex = _text.textInfo.characterInfo[index].materialReferenceIndex;
 				_text.textInfo.meshInfo[materialReferenceIndex].colors32[index * 4 + i].a = (byte)(ani * 255);
 			}
 

@@ -134,9 +134,8 @@ public class TextAniGoal : TextAniBase
 
 			for (int i = 0; i < _textLength; ++i)
 			{
-				// Spreads directions evenly from 180 to 0 degrees; integer division truncates the
-				// step, and one letter would divide by zero.
-				Vector2 dir = MathHelper.DegreesToVector2(180 - 180 / (_textLength - 1) * i);
+				// Spreads directions evenly from 180 to 0 degrees; a single letter goes at 180.
+				Vector2 dir = MathHelper.DegreesToVector2(180 - 180f / Mathf.Max(_textLength - 1, 1) * i);
 				for (int j = 0; j < 4; ++j)
 				{
 					verts[i * 4 + j] = _initVerts[i][j] + (Vector3)dir * Mathf.Lerp(0, 200, amount);

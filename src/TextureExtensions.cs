@@ -5,7 +5,6 @@ public static class TextureExtensions
     public static Texture2D ResizeTexture(this Texture2D source, int newWidth, int newHeight)
     {
         source.filterMode = FilterMode.Bilinear;
-        // Temporary texture is not released here and stays reserved until Unity reclaims it.
         var rt = RenderTexture.GetTemporary(newWidth, newHeight);
         rt.filterMode = FilterMode.Bilinear;
         RenderTexture.active = rt;
@@ -15,6 +14,7 @@ public static class TextureExtensions
         nTex.ReadPixels(new Rect(0, 0, newWidth, newHeight), 0, 0);
         nTex.Apply();
         RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(rt);
         return nTex;
     }
 }

@@ -135,9 +135,8 @@ public class VisualSettingsMenu : SettingsMenu
                     {
                         // Resolution
                         case 0:
-                            // Width can grow as far as 4096, while the right arrow in UpdateUI is
-                            // hidden from 2560.
-                            if(_audioVisualSettings._screenWidth < 4096)
+                            // Width grows up to 2560, where the right arrow in UpdateUI is hidden.
+                            if(_audioVisualSettings._screenWidth < 2560)
                             {
                                 _audioVisualSettings._screenWidth += 128;
                                 _audioVisualSettings._screenHeight += 72;

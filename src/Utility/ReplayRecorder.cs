@@ -57,7 +57,7 @@ namespace Utility
         {
             // The timestamp prefix keeps file names apart; the stage name lets ReplayPlayer find
             // the file by pattern.
-            string fileName = DateTime.Now.ToString("hh-mm-ss dd-MM-yyyy") + " " + StageController._controller.GetCurrentStage().name + ".txt";
+            string fileName = DateTime.Now.ToString("HH-mm-ss dd-MM-yyyy") + " " + StageController._controller.GetCurrentStage().name + ".txt";
             string folder = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Replays")).FullName;
             File.WriteAllText(Path.Combine(folder, fileName), _sb.ToString());
         }

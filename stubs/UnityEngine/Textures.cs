@@ -41,6 +41,8 @@ namespace UnityEngine {
 
 		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
 
+		public static void ReleaseTemporary(RenderTexture temp) { }
+
 		internal static void Reset() { active = null; }
 	}
 

@@ -196,12 +196,16 @@ public class CoreTests
     {
         Boot();
         TMPro.TextMeshProUGUI loading = FadeController._controller._loadingText;
+        TMPro.TextMeshProUGUI label = new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>();
+        label.text = "<loc>loading</loc>";
+        label.gameObject.AddComponent<SetLocalizedText>();
         Host.Step();
         Assert.Equal("Loading...", loading.text);
 
         LocalizationController._controller.SetLocalization(Language.German);
 
         Assert.Equal("Lädt...", loading.text);
+        Assert.Equal("Lädt...", label.text);
     }
 
     [Theory]
@@ -307,6 +311,12 @@ public class CoreTests
         Host.StepSeconds(1f);
         Assert.Equal(0.2f, music.volume, 2);
         Host.StepSeconds(1.5f);
+        Assert.Equal(1f, music.volume, 2);
+
+        MusicController.Duck(0f, 1f, 0f, 0.2f);
+        Host.StepSeconds(0.5f);
+        Assert.Equal(0.2f, music.volume, 2);
+        Host.StepSeconds(1f);
         Assert.Equal(1f, music.volume, 2);
     }
 

@@ -176,6 +176,17 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void AllPlatinumShowsTheMoonAndMutesTheSceneSoundNotTheMenuSounds()
+    {
+        MainMenu menu = Open(d => Array.Fill(d._stageMedals, Medal.Platinum, 0, 110));
+
+        Assert.Same(Game.MoonAssets._sky, RenderSettings.skybox);
+        Assert.True(menu._audioSource.enabled && menu._voiceSource.enabled);
+        Assert.False(menu.transform.Find("Ambience").GetComponent<AudioSource>().enabled);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void SpeedrunWorldShowsItsMedalsAndStartsAStage()
     {
         MainMenu menu = Open(d => {
@@ -264,6 +275,7 @@ public class MainMenuTests
         PickMode(3);
         Assert.Equal(new[] { "5", "2", "1/6" }, new[] { menu._fileExistsMenu._livesCount.text, menu._fileExistsMenu._starsCount.text, menu._fileExistsMenu._stagesClearedCount.text });
         Assert.Equal(2, menu._fileExistsMenu.GetComponentsInChildren<RectTransform>().Count(o => o.name == "Item(Clone)"));
+        Assert.Equal(new Vector2(0, -100), menu._fileExistsMenu._shuffleStats.GetComponent<RectTransform>().anchoredPosition);
         Tap(Confirm);
         WaitForScene("Main Scene");
 
@@ -359,6 +371,7 @@ public class MainMenuTests
 
     [Theory]
     [InlineData(2, 1)]
+    [InlineData(1, 1)]
     [InlineData(0, 0)]
     [InlineData(-1, 0)]
     public void SkinColourPreviewsOnTheBallAndIsSavedResetOrDropped(int button, int colour)
@@ -395,6 +408,10 @@ public class MainMenuTests
         LeaderboardsMenuEntry[] rows = menu._leaderboardsMenu.GetComponentsInChildren<LeaderboardsMenuEntry>();
         Assert.Equal(new[] { "Ann", "Bob" }, rows.Select(o => o._name.text));
         Assert.Equal(new[] { "1.", "2." }, rows.Select(o => o._number.text));
+        ScrollRect scroll = menu._leaderboardsMenu.GetComponentInChildren<ScrollRect>();
+        scroll.GetComponent<RectTransform>().sizeDelta = scroll.content.sizeDelta;
+        Host.Step();
+        Assert.Equal(1f, scroll.verticalNormalizedPosition);
         Tap(Antigravity);
         Assert.Equal(LocalizationController.LocalizeText("<loc>menus.leaderboards.showFriends</loc>"), menu._leaderboardsMenu._filterText.text);
     }

@@ -145,7 +145,7 @@ public class MoverTests
         ["RollBackAndForth"] = (s => Mech.Add<RollBackAndForth>(s, "M", set: m => { m._distance = 4; m._duration = 4; m._diameter = 2; }), 2, new Vector3(0, 0, 2), new Vector3(2 / (2 * Mathf.PI) * 360, 0, 0)),
         ["Pendulum"] = (s => Mech.Add<AudioSource>(Mech.Body<Pendulum>(s, "M", set: m => { m._swingDuration = 1; m._swingAngle = 90; }).gameObject), 0.5f, Vector3.zero, new Vector3(0, 90, 0)),
         ["MovingCube"] = (s => Mech.Add<MovingCube>(s, "M", set: m => m._duration = 1), 0.5f, new Vector3(-0.414f, 1, 0), new Vector3(0, 0, -45)),
-        ["DancingRing"] = (s => Mech.Add<DancingRing>(s, "M", set: m => { m._angle = 60; m._spinSpeed = 1; }), 0.5f, Vector3.zero, new Vector3(0, 30, 0)),
+        ["DancingRing"] = (s => Mech.Add<DancingRing>(s, "M", set: m => { m._angle = 60; m._spinSpeed = 1; }), 0.5f, Vector3.zero, new Vector3(0, 0, 30)),
         ["Diverge"] = (s => Mech.Add<Diverge>(s, set: m => { Mech.Add<Transform>(m.gameObject, "M", Vector3.right * 2); Mech.Add<Transform>(m.gameObject, "N", Vector3.left * 2); m._distance = 2; m._duration = 2; }), 1, new Vector3(4, 0, 0), null),
         ["TrapDoor"] = (s => Mech.Add<TrapDoor>(s, "M", set: m => { m._openAngle = 90; m._waitDuration = 0.5f; m._aniDuration = 1; }), 1, Vector3.zero, new Vector3(0, 45, 0)),
         ["FlipOver"] = (s => Mech.Body<FlipOver>(s, "M", set: m => { m._flipDelay = 5; m._flipDuration = 2; }), 1, Vector3.zero, new Vector3(-90, 0, 0)),
@@ -417,6 +417,7 @@ public class PlatformTests
         Transform[] platforms = stage.GetComponentsInChildren<IncrementPlatform>().Select(p => p.transform).ToArray();
         Vector3[] expected = { new Vector3(-8, -0.5f, 0), new Vector3(1.5f, -0.5f, 0), new Vector3(8, -3.5f, 0), new Vector3(-1.5f, -3.5f, 0) };
         Assert.All(expected.Zip(platforms), p => Mech.Near(stageOffset + p.First, p.Second.position));
+        Assert.All(platforms, p => Assert.Equal(platforms[0].rotation, p.rotation));
         Mech.Holds(0.3f, platforms);
         Mech.Start(1);
         Mech.Near(stageOffset + new Vector3(-4.2f, -0.5f, 0), platforms[0].position);
@@ -468,6 +469,23 @@ public class PlatformTests
         Mech.Resume(stage);
         Host.StepSeconds(0.5f);
         Mech.Near(Vector3.zero, tile.position);
+    }
+
+    [Fact]
+    public void MazeFloorShifterRetracesItsScriptBackToTheStartLayout()
+    {
+        GameObject stage = Mech.Stage(s => Mech.Add<MazeFloorShifter>(s, set: m => {
+            Mech.Body<BoxCollider>(s, "A", Vector3.right);
+            Mech.Body<BoxCollider>(s, "B", new Vector3(1, 0, 1));
+            m._shiftInstructions = new[] { new MazeFloorShifter.ShiftInstructions { _commands = "ru" } };
+            m._mazeCenter = Vector3.up; m._floorSize = 1; m._shiftDuration = 0.5f; m._shiftDelay = 0.5f; }));
+        Mech.Start(1.8f);
+        Mech.Near(Vector3.zero, stage.transform.Find("A").position);
+        Mech.Near(Vector3.right, stage.transform.Find("B").position);
+        Host.StepSeconds(2f);
+        Mech.Near(Vector3.right, stage.transform.Find("A").position);
+        Mech.Near(new Vector3(1, 0, 1), stage.transform.Find("B").position);
+        Mech.NoErrors();
     }
 
     [Fact]

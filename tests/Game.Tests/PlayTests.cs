@@ -251,6 +251,28 @@ public class PlayTests
     }
 
     [Fact]
+    public void UploadAndDownloadStartedTogetherEachUseTheirOwnBoard()
+    {
+        TestGame.Boot();
+        SteamHost.AddLeaderboard("NoviceClearTime", lowerIsBetter: true);
+        SteamHost.AddLeaderboard("ExpertClearTime", lowerIsBetter: true);
+        SteamHost.AddScore("ExpertClearTime", "Rival", 90);
+        LeaderboardEntry[] entries = null;
+        LeaderboardsController._controller.OnLeaderboardEntriesReceived += o => entries = o;
+
+        LeaderboardsController._controller.SetLeaderboardScore(LeaderboardId.NoviceClearTime, 75);
+        LeaderboardsController._controller.GetLeaderboardScores(LeaderboardId.ExpertClearTime, LeaderboardType.Global);
+        Host.StepUntil(() => entries != null, 100);
+        Assert.Equal(new[] { "Rival" }, entries.Select(o => o._name));
+        entries = null;
+        LeaderboardsController._controller.GetLeaderboardScores(LeaderboardId.NoviceClearTime, LeaderboardType.Global);
+        Host.StepUntil(() => entries != null, 100);
+
+        Assert.Equal(new[] { 75 }, entries.Select(o => o._score));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void AntigravityLiftsTheBallAndKeepsTheRunOffTheLeaderboard()
     {
         TestGame.Boot();
@@ -291,6 +313,25 @@ public class PlayTests
         Achievements saved = SaveHelper.Load<Achievements>(GameController._controller._achievementsPath, encrypt: false);
         Assert.Equal(2, saved.Fallouts);
         Assert.True(saved.ACH_WARP_GOAL);
+    }
+
+    [Fact]
+    public void AchievementNoticeOverlayStaysAcrossScenesAndSlidesIn()
+    {
+        TestGame.Boot();
+        AchievementHelper._helper._achievements = new[] { FirstScene.Blank(new AchievementData { _key = "ACH_PLATINUM" }) };
+        AchievementOverlay overlay = new GameObject("Achievement Overlay").AddComponent<AchievementOverlay>();
+        TestGame.Fill(overlay)._notification.anchoredPosition = new Vector2(200, 0);
+        Host.Step();
+        Assert.Same(overlay, AchievementOverlay._overlay);
+
+        TestGame.AddStages();
+        TestGame.Play(GameMode.Arcade, 0, 0);
+        overlay.UnlockAchievement(AchievementId.ACH_PLATINUM);
+        Host.StepSeconds(1.5f);
+
+        Assert.True(overlay);
+        Assert.Equal(-200f, overlay._notification.anchoredPosition.x, 1);
     }
 
     [Theory]
@@ -395,6 +436,21 @@ public class PlayTests
         Assert.True(SteamHost.IsAchievementStored("ACH_CLEAR_NOVICE"));
         Assert.Equal("4", Object.FindObjectsOfType<DefaultResultsStatsBox>()[0]._deathCount.text);
         Assert.True(Host.StepUntil(() => { Tap(KeyCode.LeftShift); return Host.SceneRequests.Last() == "Main Menu"; }, 200));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void GivenUpRunEndsOnGameOverWithItsLettersDroppedIn()
+    {
+        Start();
+        Host.RegisterScene("Results", BuildResults);
+
+        FadeController._controller.FadeOut("Results", FadeReason.GaveUp);
+        Assert.True(Host.StepUntil(() => Object.FindObjectsOfType<TextAniGameOver>().Length > 0, 600));
+        Host.StepSeconds(0.5f);
+
+        TMPro.TMP_MeshInfo mesh = Object.FindObjectsOfType<TextAniGameOver>()[0].GetComponent<TMPro.TextMeshProUGUI>().textInfo.meshInfo[0];
+        Assert.Equal(new byte[] { 255, 255 }, new[] { mesh.colors32[0].a, mesh.colors32[7 * 4].a });
         Assert.Empty(Host.Errors);
     }
 

@@ -357,6 +357,7 @@ public static class MainMenuScene
         MainMenu menu = root.gameObject.AddComponent<MainMenu>();
         Transform canvas = Ui("Canvas", root).gameObject.AddComponent<Canvas>().transform;
         Ui("Voice Controller", root).gameObject.AddComponent<VoiceController>();
+        Ui("Ambience", root).gameObject.AddComponent<AudioSource>();
         MainMenuPlayer player = Ui("Player", root).gameObject.AddComponent<MainMenuPlayer>();
         player._particles = Ui("Particles", player.transform).gameObject;
 

@@ -195,6 +195,23 @@ public class ToolTests
     }
 
     [Fact]
+    public void CraterBrushDigsACraterIntoATerrainNarrowerThanItIsLong()
+    {
+        Host.Reset();
+        Terrain terrain = new GameObject("Terrain").AddComponent<Terrain>();
+        terrain.terrainData = new TerrainData { size = new Vector3(500, 600, 1000) };
+        CraterBrush brush = terrain.gameObject.AddComponent<CraterBrush>();
+        brush.elevateTerrain();
+        brush.brushPosition = new Vector3(250, 0, 500);
+        brush.brushSize = 100;
+
+        brush.craterBrush();
+
+        Assert.Empty(Host.Errors);
+        Assert.True(terrain.terrainData.GetHeights(16, 16, 1, 1)[0, 0] < 0.5f);
+    }
+
+    [Fact]
     public void MockDataFillsTheGameDataThatInitApplies()
     {
         TestGame.Boot();
