@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace Steamworks {
-	internal class SteamUser {
+	internal class SteamAccount {
 		public ulong _id;
 		public string _name;
 		public bool _friend;
@@ -12,7 +12,7 @@ namespace Steamworks {
 	}
 
 	internal class SteamBoardRow {
-		public SteamUser _user;
+		public SteamAccount _user;
 		public int _score;
 		public int[] _details;
 		public long _order;
@@ -44,7 +44,7 @@ namespace Steamworks {
 		public static string _language;
 
 		// Server side: kept across Init/Shutdown.
-		public static List<SteamUser> _users;
+		public static List<SteamAccount> _users;
 		public static Dictionary<string, int> _storedStats;
 		public static HashSet<string> _storedAchievements;
 		public static List<SteamBoard> _boards;
@@ -72,7 +72,7 @@ namespace Steamworks {
 			_steamRunning = true;
 			_appId = 0;
 			_language = "english";
-			_users = new List<SteamUser>();
+			_users = new List<SteamAccount>();
 			_storedStats = new Dictionary<string, int>();
 			_storedAchievements = new HashSet<string>();
 			_boards = new List<SteamBoard>();
@@ -95,10 +95,10 @@ namespace Steamworks {
 			_callResults.Clear();
 		}
 
-		public static SteamUser LocalUser { get { return _users[0]; } }
+		public static SteamAccount LocalUser { get { return _users[0]; } }
 
-		public static SteamUser AddUser(string name, bool friend) {
-			var user = new SteamUser {
+		public static SteamAccount AddUser(string name, bool friend) {
+			var user = new SteamAccount {
 				_id = FIRST_STEAM_ID + (ulong)_users.Count,
 				_name = name,
 				_friend = friend,
@@ -108,11 +108,11 @@ namespace Steamworks {
 			return user;
 		}
 
-		public static SteamUser FindUser(CSteamID id) {
+		public static SteamAccount FindUser(CSteamID id) {
 			return _users.FirstOrDefault(u => u._id == id.m_value);
 		}
 
-		public static SteamUser FindUserByAvatar(int avatar) {
+		public static SteamAccount FindUserByAvatar(int avatar) {
 			return _users.FirstOrDefault(u => u._avatar == avatar);
 		}
 
@@ -130,7 +130,7 @@ namespace Steamworks {
 		}
 
 		/// <summary>Puts a score on a board: a user's row is replaced when forced or when the score is better.</summary>
-		public static bool Post(SteamBoard board, SteamUser user, int score, int[] details, bool keepBest) {
+		public static bool Post(SteamBoard board, SteamAccount user, int score, int[] details, bool keepBest) {
 			var row = board._rows.FirstOrDefault(r => r._user == user);
 			if (row != null && keepBest && !board.IsBetter(score, row._score)) {
 				return false;
