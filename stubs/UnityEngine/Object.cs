@@ -99,9 +99,9 @@ namespace UnityEngine {
 			copy.transform.localScale = source.transform.localScale;
 			foreach (Component c in source._components) {
 				if (c is Transform || c._destroyed) continue;
-				Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-				copy.Attach(cc);
-				map[c] = cc;
+				Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+				copy.Attach(componentCopy);
+				map[c] = componentCopy;
 			}
 			foreach (Transform child in source.transform._children) {
 				if (child.gameObject._destroyed) continue;
