@@ -67,7 +67,7 @@ namespace UnityEngine {
 
 		/// <summary>Objects made inside build are prefabs or other assets: they are in no scene and get no messages until instantiated.</summary>
 		public static GameObject Asset(string name, Action<GameObject> build = null) {
-			bool was = BuildingAsset;
+			bool wasBuildingAsset = BuildingAsset;
 			BuildingAsset = true;
 			try {
 				var go = new GameObject(name, false);
@@ -75,7 +75,7 @@ namespace UnityEngine {
 				return go;
 			}
 			finally {
-				BuildingAsset = was;
+				BuildingAsset = wasBuildingAsset;
 			}
 		}
 
