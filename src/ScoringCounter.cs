@@ -39,13 +39,13 @@ public class ScoringCounter : StageMechanic
             {
                 // The from and to positions are read from where the block is now, so any leftover
                 // offset carries into the next cycle.
-                SafeCoroutine id = this.StartSafeCoroutine(MoveBlockRoutine(
+                SafeCoroutine routine = this.StartSafeCoroutine(MoveBlockRoutine(
                     _scoreBlocks[i],
                     _scoreBlocks[i].position,
                     _scoreBlocks[i].position + Vector3.right * _shiftAmount,
                     _shiftDuration));
-                id.StateChangeNotifier.Subscribe(StateChangeCallback);
-                _moveRoutines.Enqueue(id);
+                routine.StateChangeNotifier.Subscribe(StateChangeCallback);
+                _moveRoutines.Enqueue(routine);
                 yield return new WaitForSecondsStageMechanic(this, _waitInterval);
             }
 
@@ -56,13 +56,13 @@ public class ScoringCounter : StageMechanic
             // Blocks return in reverse order, so the last one out is the first one back.
             for (int i = _scoreBlocks.Length - 1; i >= 0; i--)
             {
-                SafeCoroutine id = this.StartSafeCoroutine(MoveBlockRoutine(
+                SafeCoroutine routine = this.StartSafeCoroutine(MoveBlockRoutine(
                     _scoreBlocks[i],
                     _scoreBlocks[i].position,
                     _scoreBlocks[i].position - Vector3.right * _shiftAmount,
                     _shiftDuration));
-                id.StateChangeNotifier.Subscribe(StateChangeCallback);
-                _moveRoutines.Enqueue(id);
+                routine.StateChangeNotifier.Subscribe(StateChangeCallback);
+                _moveRoutines.Enqueue(routine);
                 yield return new WaitForSecondsStageMechanic(this, _waitInterval);
             }
 

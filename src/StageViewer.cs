@@ -174,10 +174,10 @@ public class StageViewer : MonoBehaviour
         // Turn off camera script
         _mainCamera.GetComponent<CameraController>().enabled = false;
 
-        RunController tempRunController = Player.GetPlayer(usingPlayerIndex)._runController;
+        RunController runController = Player.GetPlayer(usingPlayerIndex)._runController;
 
-        _viewedStage = tempRunController.CreateStage();
-        tempRunController.ApplyWorld(false);
+        _viewedStage = runController.CreateStage();
+        runController.ApplyWorld(false);
 
         Bounds bounds = new Bounds();
 
@@ -196,14 +196,14 @@ public class StageViewer : MonoBehaviour
 
         _stageCenter = bounds.center;
 
-        _viewedStartMarker = Instantiate(tempRunController._startMarker).gameObject;
-        _viewedStartMarker.transform.position = tempRunController._startMarker.transform.position;
+        _viewedStartMarker = Instantiate(runController._startMarker).gameObject;
+        _viewedStartMarker.transform.position = runController._startMarker.transform.position;
         // The StartMarker script is removed from the copy so only the added RotateMenu animates
         // it.
         Destroy(_viewedStartMarker.GetComponent<StartMarker>());
-        _viewedStartMarker.transform.rotation = tempRunController._startMarker.InitRot;
-        _viewedStartMarker.transform.localScale = tempRunController._startMarker.InitScale;
-        _viewedStartMarker.AddComponent<RotateMenu>()._angles = Vector3.forward * tempRunController._startMarker._rotSpeed;
+        _viewedStartMarker.transform.rotation = runController._startMarker.InitRot;
+        _viewedStartMarker.transform.localScale = runController._startMarker.InitScale;
+        _viewedStartMarker.AddComponent<RotateMenu>()._angles = Vector3.forward * runController._startMarker._rotSpeed;
         _curDistance = _cameraDistance;
         _cameraOffset = Vector3.back * _curDistance;
         _cameraAngles = new Vector2(0f, 22.5f);

@@ -84,12 +84,12 @@ public class TextAniFinalStage : TextAniBase
 				else
 				{
 					Vector3 stretchDiffY = Vector3.up * (_initVerts[currentChar][0].y - _initVerts[currentChar][2].y) * (1 - charTimer) * 0.5f;
-					Vector3 liftOffset = Vector3.right * 250 * (1 - charTimer);
+					Vector3 shiftOffset = Vector3.right * 250 * (1 - charTimer);
 
-					verts[currentChar * 4] = _initVerts[currentChar][0] - liftOffset - stretchDiffY;
-					verts[currentChar * 4 + 1] = _initVerts[currentChar][1] - liftOffset + stretchDiffY;
-					verts[currentChar * 4 + 2] = _initVerts[currentChar][2] + liftOffset + stretchDiffY;
-					verts[currentChar * 4 + 3] = _initVerts[currentChar][3] + liftOffset - stretchDiffY;
+					verts[currentChar * 4] = _initVerts[currentChar][0] - shiftOffset - stretchDiffY;
+					verts[currentChar * 4 + 1] = _initVerts[currentChar][1] - shiftOffset + stretchDiffY;
+					verts[currentChar * 4 + 2] = _initVerts[currentChar][2] + shiftOffset + stretchDiffY;
+					verts[currentChar * 4 + 3] = _initVerts[currentChar][3] + shiftOffset - stretchDiffY;
 				}
 			}
 

@@ -25,7 +25,7 @@ public class TimedModeController : DefaultModeController
         // The clock runs only while unpaused and the player is active and able to move.
         var runData = (TimedRunData)_runData;
 
-        var originalValue = runData.TimeLeft;
+        var previousTimeLeft = runData.TimeLeft;
 
         var player = Player.GetPlayer(PlayerIndex.Any);
         if (player.gameObject.activeSelf && player._canMove && runData.TimeLeft > 0.0f)
@@ -45,19 +45,19 @@ public class TimedModeController : DefaultModeController
         _playerHud._specialText.color = Color.Lerp(Color.white, Color.red, Mathf.PingPong(Mathf.Min(20.0f, runData.TimeLeft), 0.5f));
 
         // Each voice cue plays once, on the frame the time first drops below its mark.
-        if (runData.TimeLeft < 120.0f && originalValue >= 120.0f)
+        if (runData.TimeLeft < 120.0f && previousTimeLeft >= 120.0f)
         {
             var sound = VoiceController._controller.GetTwoMinutesSound();
             StageController._controller._voiceAudioSource.EnqueueClip(sound);
         }
 
-        if (runData.TimeLeft < 60.0f && originalValue >= 60.0f)
+        if (runData.TimeLeft < 60.0f && previousTimeLeft >= 60.0f)
         {
             var sound = VoiceController._controller.GetOneMinuteSound();
             StageController._controller._voiceAudioSource.EnqueueClip(sound);
         }
 
-        if (runData.TimeLeft < 30.0f && originalValue >= 30.0f)
+        if (runData.TimeLeft < 30.0f && previousTimeLeft >= 30.0f)
         {
             var sound = VoiceController._controller.GetThirtySecondsSound();
             StageController._controller._voiceAudioSource.EnqueueClip(sound);
