@@ -183,9 +183,9 @@ public class RunController : MonoBehaviour
         _startMarker.PlayIntro(shortIntro);
 
         _stageTime = 0f;
-        bool platinumMedal = GameController._controller.GameData._showPlatinumTimes;
-        _targetTime = platinumMedal ? StageController._controller._stageTimes._platinumTime : StageController._controller._stageTimes._goldTime;
-        playerHud.SetTargetTime(platinumMedal ? Medal.Platinum : Medal.Gold, _targetTime);
+        bool showPlatinumTimes = GameController._controller.GameData._showPlatinumTimes;
+        _targetTime = showPlatinumTimes ? StageController._controller._stageTimes._platinumTime : StageController._controller._stageTimes._goldTime;
+        playerHud.SetTargetTime(showPlatinumTimes ? Medal.Platinum : Medal.Gold, _targetTime);
 
         if (GameController._controller._gameMode == GameMode.Speedrun)
         {
@@ -193,7 +193,7 @@ public class RunController : MonoBehaviour
             MedalSet set = StageController._controller.GetMedalSet();
             // Best times are stored ten per medal set, indexed as set index times 10 plus stage
             // index.
-            float bestTime = GameController._controller.GameData._stageTimes[set._index * 10 + stageIndex];
+            float bestTime = GameController._controller.GameData._stageTimes[set._index * GameController.STAGES_PER_WORLD + stageIndex];
             playerHud.SetBestTime(bestTime);
         }
 
