@@ -9,7 +9,7 @@ public class TextAniTimeOver : TextAniBase
 	private Dictionary<int, Vector3[]> _initVerts;
 	private int _meshInfoIndex;
 
-	private bool setup;
+	private bool _setup;
 
 	private IEnumerator Start()
 	{
@@ -28,7 +28,7 @@ public class TextAniTimeOver : TextAniBase
 			}
 		}
 
-		setup = true;
+		_setup = true;
 	}
 
 	protected override IEnumerator AnimateTextRoutine()
@@ -36,7 +36,7 @@ public class TextAniTimeOver : TextAniBase
 		// Hidden until setup finishes so the unanimated mesh is never shown.
 		_text.alpha = 0;
 
-		while (!setup)
+		while (!_setup)
 		{
 			yield return null;
 		}

@@ -123,11 +123,11 @@ public class VersusModeController : DefaultModeController {
 		// Drains the bonus in steps of up to 200 every 0.05 s, so 1234 goes out as six chunks of
 		// 200 and one of 34.
 		while (score > 0) {
-			int substractedAmount = Mathf.Min(200, score);
-			score -= substractedAmount;
+			int subtractedAmount = Mathf.Min(200, score);
+			score -= subtractedAmount;
 			_playerHud._scoreWonText.text = "x " + score;
 
-			StartCoroutine(AddScoreRoutine(substractedAmount));
+			StartCoroutine(AddScoreRoutine(subtractedAmount));
 
 			if (score == 0) {
 				_playerHud._scoreWonIcon.gameObject.SetActive(false);
