@@ -195,7 +195,7 @@ public class StageController : MonoBehaviour
         if (GameController._controller.GameSettings._audioVisualSettings._announcer == 1)
         {
             var audioReverbFilter = voiceController.gameObject.AddComponent<AudioReverbFilter>();
-            audioReverbFilter.decayTime = 0f;
+            audioReverbFilter.decayTime = GameController.BRIAN_REVERB_DECAY;
         }
         if (!GameController._controller.GameSettings._audioVisualSettings._playVoices)
         {
