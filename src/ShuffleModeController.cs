@@ -171,8 +171,6 @@ public class ShuffleModeController : DefaultModeController
         {
             runData.Lives--;
 
-            var hud = StageController._controller._hud;
-
             _playerHud._deathCount.text = runData.Lives.ToString();
 
             _playerHud.Punch(_playerHud._deathCountIcon.rectTransform);

@@ -72,8 +72,7 @@ public class WorldLoader : MonoBehaviour {
                 } else if (rend.sharedMaterials[j].name == _referencePlatform.name) {
                     newMaterials[j] = _currentAssets._platform;
                 } else {
-                    var mat = rend.sharedMaterials[j];
-                    newMaterials[j] = mat;
+                    newMaterials[j] = rend.sharedMaterials[j];
                 }
             }
             // Assign the whole array; changing the entries of the sharedMaterials copy would not
