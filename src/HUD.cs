@@ -51,18 +51,18 @@ public class HUD : MonoBehaviour
 
 	private void Awake()
 	{
-		int num = 1;
+		int playerCount = 1;
 		if (GameModeHelper.IsSplitScreenMode())
 		{
-			num = 2;
+			playerCount = GameController.MAX_PLAYER_COUNT;
 		}
 		// In split screen the stage card is destroyed. Unity destroys it at the end of the frame,
 		// so the null check below still passes during this Awake.
-		if (num > 1)
+		if (playerCount > 1)
 		{
 			UnityEngine.Object.Destroy(_stageCard.gameObject);
 		}
-		SetupPlayerViewports(num);
+		SetupPlayerViewports(playerCount);
 		if (_stageCard != null)
 		{
 			_stageCard.transform.SetAsLastSibling();
@@ -79,13 +79,13 @@ public class HUD : MonoBehaviour
 		for (int i = 0; i < playerCount; i++)
 		{
 			PlayerHUD playerHUD = UnityEngine.Object.Instantiate(_playerHUDTemplate, _playerHUDTemplate.transform.parent);
-			RectTransform component = playerHUD.GetComponent<RectTransform>();
+			RectTransform hudRect = playerHUD.GetComponent<RectTransform>();
 			// The anchors are set to the viewport's normalized rect and the offsets to zero, so
 			// each HUD fills exactly its player's part of the screen.
-			component.anchorMin = new Vector2(viewports[i].x, viewports[i].y);
-			component.anchorMax = new Vector2(viewports[i].x + viewports[i].width, viewports[i].y + viewports[i].height);
-			component.offsetMin = Vector2.zero;
-			component.offsetMax = Vector2.zero;
+			hudRect.anchorMin = new Vector2(viewports[i].x, viewports[i].y);
+			hudRect.anchorMax = new Vector2(viewports[i].x + viewports[i].width, viewports[i].y + viewports[i].height);
+			hudRect.offsetMin = Vector2.zero;
+			hudRect.offsetMax = Vector2.zero;
 			_playerHUDs.Add(playerHUD);
 		}
 	}
