@@ -26,10 +26,10 @@ public class PauseMenu : PopUpMenu
 		// shuffle modes; the box grows by one item's height to fit it.
 		if (GameModeHelper.IsRegularMode() || GameController._controller._gameMode == GameMode.Shuffle)
 		{
-			Transform obj = Object.Instantiate(_gridLayoutGroup.transform.GetChild(0), _gridLayoutGroup.transform);
-			obj.name = "Give Up";
-			obj.GetComponent<SetLocalizedText>()._text = "<loc>menus.pauseMenu.giveUp</loc>";
-			_box.sizeDelta += Vector2.up * obj.GetComponent<RectTransform>().sizeDelta.y;
+			Transform giveUpItem = Object.Instantiate(_gridLayoutGroup.transform.GetChild(0), _gridLayoutGroup.transform);
+			giveUpItem.name = "Give Up";
+			giveUpItem.GetComponent<SetLocalizedText>()._text = "<loc>menus.pauseMenu.giveUp</loc>";
+			_box.sizeDelta += Vector2.up * giveUpItem.GetComponent<RectTransform>().sizeDelta.y;
 			_menuItemCount++;
 		}
 		_jumpPrompt.SetActive(GameController._controller._canJump);
@@ -69,9 +69,9 @@ public class PauseMenu : PopUpMenu
 	public override void SetPlayerIndex(PlayerIndex playerIndex)
 	{
 		base.SetPlayerIndex(playerIndex);
-		int num = PlayerIndexHelper.PlayerIndexToInt(playerIndex);
+		int playerNumber = PlayerIndexHelper.PlayerIndexToInt(playerIndex);
 		// Player index converts to an array position, so one sprite per possible player is needed.
-		_playerIcon.sprite = _playerIconSprites[num];
+		_playerIcon.sprite = _playerIconSprites[playerNumber];
 		ShowButtonPrompts(show: true);
 	}
 
@@ -85,8 +85,7 @@ public class PauseMenu : PopUpMenu
 	{
 		int controllerId = PlayerIndexHelper.PlayerIndexToInt(_playerIndex);
 		_buttonPrompts.gameObject.SetActive(show);
-		ControllerIcon[] componentsInChildren = StageController._controller._hud.GetComponentsInChildren<ControllerIcon>(includeInactive: true);
-		foreach (ControllerIcon controllerIcon in componentsInChildren)
+		foreach (ControllerIcon controllerIcon in StageController._controller._hud.GetComponentsInChildren<ControllerIcon>(includeInactive: true))
 		{
 			controllerIcon.UpdateImage(controllerId);
 		}
