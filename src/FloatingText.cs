@@ -31,15 +31,15 @@ public class FloatingText : MonoBehaviour
 		if (base.gameObject.name.Contains("Clone")) { return; }
 		for (int i = 0; i < _cloneCount; i++)
 		{
-			TextMeshProUGUI textMeshProUGUI = Object.Instantiate(base.gameObject, base.transform.parent).GetComponent<TextMeshProUGUI>();
+			TextMeshProUGUI clone = Object.Instantiate(base.gameObject, base.transform.parent).GetComponent<TextMeshProUGUI>();
 			// Each copy has its FloatingText removed so only the original drives movement and
 			// fading.
-			Object.Destroy(textMeshProUGUI.GetComponent<FloatingText>());
-			textMeshProUGUI.transform.SetAsFirstSibling();
+			Object.Destroy(clone.GetComponent<FloatingText>());
+			clone.transform.SetAsFirstSibling();
 			// Trailing copies fade out along the trail: with 10 copies, copy 0 gets alpha 0.5 and
 			// copy 9 gets 0.05.
-			textMeshProUGUI.alpha = (1f - (float)i / (float)_cloneCount) / 2f;
-			_clones.Add(textMeshProUGUI);
+			clone.alpha = (1f - (float)i / _cloneCount) / 2f;
+			_clones.Add(clone);
 		}
 	}
 
@@ -52,12 +52,12 @@ public class FloatingText : MonoBehaviour
 	{
 		_timer += Time.deltaTime * Mathf.PI * 2f * _aniSpeed;
 		// X swings at full speed and Y at half speed, so the text traces a figure-eight.
-		Vector2 a = new Vector2(Mathf.Sin(_timer), Mathf.Cos(_timer * 0.5f));
-		_text.rectTransform.anchoredPosition = _basePos + (Vector3)a * _offsetDistance;
+		Vector2 offset = new Vector2(Mathf.Sin(_timer), Mathf.Cos(_timer * 0.5f));
+		_text.rectTransform.anchoredPosition = _basePos + (Vector3)offset * _offsetDistance;
 		for (int i = 0; i < _cloneCount; i++)
 		{
 			// Each copy runs i * _cloneDelay radians behind the original, which forms the trail.
-			_clones[i].rectTransform.anchoredPosition = _basePos + new Vector3(Mathf.Sin(_timer - (float)i * _cloneDelay), Mathf.Cos(_timer * 0.5f - (float)i * _cloneDelay)) * _offsetDistance;
+			_clones[i].rectTransform.anchoredPosition = _basePos + new Vector3(Mathf.Sin(_timer - i * _cloneDelay), Mathf.Cos(_timer * 0.5f - i * _cloneDelay)) * _offsetDistance;
 		}
 	}
 
@@ -91,7 +91,7 @@ public class FloatingText : MonoBehaviour
 			for (int i = 0; i < _cloneCount; i++)
 			{
 				// The copies keep the same falloff as in Awake, scaled by the fade alpha.
-				_clones[i].alpha = alpha * (1f - (float)i / (float)_cloneCount) / 2f;
+				_clones[i].alpha = alpha * (1f - (float)i / _cloneCount) / 2f;
 			}
 			_text.alpha = alpha;
 			yield return null;
