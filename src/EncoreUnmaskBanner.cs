@@ -19,15 +19,15 @@ public class EncoreUnmaskBanner : MonoBehaviour
 		TMP_SubMeshUI subMesh = null;
 		// Only the first TMP_SubMeshUI child is handled; any further submeshes are left as they
 		// are.
-		foreach (Transform item in base.transform)
+		foreach (Transform child in base.transform)
 		{
-			subMesh = item.GetComponent<TMP_SubMeshUI>();
-			if ((bool)subMesh)
+			subMesh = child.GetComponent<TMP_SubMeshUI>();
+			if (subMesh)
 			{
 				break;
 			}
 		}
-		if ((bool)subMesh)
+		if (subMesh)
 		{
 			// Moving the submesh to first sibling puts it ahead of the other children in draw
 			// order before Unmask is added to it.
