@@ -107,7 +107,7 @@ public class HighscoreEntry : MonoBehaviour
             _stagesClearedIcon.gameObject.SetActive(true);
 
             _starCount.text = shuffleRunData.Stars.ToString();
-            var clearedStages = ((ShuffleRunData)runData).ClearedStages;
+            var clearedStages = shuffleRunData.ClearedStages;
             // Counts true flags over the array length, e.g. three cleared of five shows "3/5".
             _stagesClearedCount.text = clearedStages.Count(o => o).ToString() + "/" + clearedStages.Length.ToString();
 
