@@ -115,7 +115,7 @@ public class HighscoreTable : MonoBehaviour
                                .ThenByDescending(o => o.GoldCount)
                                .ThenByDescending(o => o.SilverCount)
                                .ThenByDescending(o => o.BronzeCount)
-                               .Take(5).ToList();
+                               .Take(GameController.HIGHSCORE_COUNT).ToList();
 
         return highscores;
     }
@@ -131,7 +131,7 @@ public class HighscoreTable : MonoBehaviour
                                .ThenByDescending(o => o.GoldCount)
                                .ThenByDescending(o => o.SilverCount)
                                .ThenByDescending(o => o.BronzeCount)
-                               .Take(5).ToList();
+                               .Take(GameController.HIGHSCORE_COUNT).ToList();
 
         return highscores;
     }
@@ -145,15 +145,15 @@ public class HighscoreTable : MonoBehaviour
                                .ThenByDescending(o => o.GoldCount)
                                .ThenByDescending(o => o.SilverCount)
                                .ThenByDescending(o => o.BronzeCount)
-                               .Take(5).ToList();
+                               .Take(GameController.HIGHSCORE_COUNT).ToList();
 
         return highscores;
     }
 
     void CreateUiElements(List<IRunData> highscores)
     {
-        // Caps at five even though stored lists are already trimmed by Take(5).
-        for (int i = 0; i < Mathf.Min(highscores.Count, 5); i++)
+        // Caps at five even though stored lists are already trimmed by Take.
+        for (int i = 0; i < Mathf.Min(highscores.Count, GameController.HIGHSCORE_COUNT); i++)
         {
             var entry = Instantiate(_template, _template.transform.parent);
 
