@@ -223,8 +223,8 @@ public class Player : MonoBehaviour
 				// instead of the current controller.
 				if (GameController._controller._gameMode == GameMode.Flip && _disconnectedControllingPlayers.Any())
 				{
-					int releventDisconnecteIndex = _disconnectedControllingPlayers.First();
-					potentialDisconnectedPlayerIndex = PlayerIndexHelper.IntToPlayerIndex(releventDisconnecteIndex);
+					int relevantDisconnectedIndex = _disconnectedControllingPlayers.First();
+					potentialDisconnectedPlayerIndex = PlayerIndexHelper.IntToPlayerIndex(relevantDisconnectedIndex);
 				}
 				StageController._controller._hud._pauseMenu.SetPlayerIndex(potentialDisconnectedPlayerIndex);
 				StageController._controller._hud._pauseMenu.gameObject.SetActive(true);
@@ -364,10 +364,10 @@ public class Player : MonoBehaviour
 		// Seesaw physics
 		if (Physics.Raycast(transform.position, Vector3.down, out hit, Radius + 0.1f, LayerMask.GetMask("Seesaw")))
 		{
-			Seesaw s = hit.transform.GetComponent<Seesaw>();
-			if (s)
+			Seesaw seesaw = hit.transform.GetComponent<Seesaw>();
+			if (seesaw)
 			{
-				s.SetHotSpot(transform.position);
+				seesaw.SetHotSpot(transform.position);
 			}
 		}
 
