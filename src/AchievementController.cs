@@ -139,8 +139,7 @@ public class AchievementController : MonoBehaviour
         if (!_requestedStats)
         {
             // Retried every frame until Steam accepts the request.
-            var requestedStats = SteamUserStats.RequestCurrentStats();
-            _requestedStats = requestedStats;
+            _requestedStats = SteamUserStats.RequestCurrentStats();
         }
         
         if (_receivedStats && _storeStats && _storeTimer <= 0)
@@ -305,13 +304,13 @@ public class AchievementController : MonoBehaviour
                     // Steam's values.
                     if (EResult.k_EResultInvalidParam == pCallback.m_eResult)
                     {
-                        UserStatsReceived_t pCallback2 = new UserStatsReceived_t()
+                        UserStatsReceived_t resyncCallback = new UserStatsReceived_t()
                         {
                             m_eResult = EResult.k_EResultOK,
                             m_nGameID = (ulong)_gameId
                         };
 
-                        OnUserStatsReceived(pCallback2);
+                        OnUserStatsReceived(resyncCallback);
                     }
                     else
                     {
