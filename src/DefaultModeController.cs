@@ -161,8 +161,6 @@ public class DefaultModeController : MonoBehaviour, IGameModeController
     {
         _runData.DeathCount++;
 
-        var hud = StageController._controller._hud;
-
         _playerHud._deathCount.text = _runData.DeathCount.ToString();
 
         _playerHud.Punch(_playerHud._deathCountIcon.rectTransform);
