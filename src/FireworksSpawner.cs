@@ -23,7 +23,7 @@ public class FireworksSpawner : MonoBehaviour
 
     // Data.
     private Camera _mainCamera;
-    private AudioSource[] _audioSource;
+    private AudioSource[] _audioSources;
 
     // Active Fireworks.
     private List<ParticleSystem> _fireworksList = new List<ParticleSystem>();
@@ -37,10 +37,10 @@ public class FireworksSpawner : MonoBehaviour
 
 
         // Spawn sources.
-        _audioSource = new AudioSource[_poolSize];
-        for (int i = 0; i < _audioSource.Length; ++i) {
-            _audioSource[i] = gameObject.AddComponent<AudioSource>();
-            _audioSource[i].playOnAwake = false;
+        _audioSources = new AudioSource[_poolSize];
+        for (int i = 0; i < _audioSources.Length; ++i) {
+            _audioSources[i] = gameObject.AddComponent<AudioSource>();
+            _audioSources[i].playOnAwake = false;
         }
 
         for (int i = 0; i < _poolSize; ++i) {
@@ -89,7 +89,7 @@ public class FireworksSpawner : MonoBehaviour
                 trails.colorOverLifetime = color;
 
                 // Play sfx.
-                var audioSource = _audioSource.FirstOrDefault(o => !o.isPlaying);
+                var audioSource = _audioSources.FirstOrDefault(o => !o.isPlaying);
                 audioSource.clip = _sfxFireworks[Random.Range(0, _sfxFireworks.Length)];
                 // Yaw in -1..1 doubles as stereo pan, so a firework to the left is heard on the
                 // left.
