@@ -87,28 +87,28 @@ public class EncoreTransition : MonoBehaviour
 		// Only group indices 0 to 7 unlock an achievement; others leave the name empty and skip
 		// it.
 		switch (GameController._controller._stageSetGroup._index) {
-			case 0:
+			case (int)StageSetGroupId.Novice:
 				achievementName = "NOVICE";
 				break;
-			case 1:
+			case (int)StageSetGroupId.Intermediate:
 				achievementName = "INTERMEDIATE";
 				break;
-			case 2:
+			case (int)StageSetGroupId.Expert:
 				achievementName = "EXPERT";
 				break;
-			case 3:
+			case (int)StageSetGroupId.Champion:
 				achievementName = "CHAMPION";
 				break;
-			case 4:
+			case (int)StageSetGroupId.SecretSpy:
 				achievementName = "SECRET_SPY";
 				break;
-        case 5:
+        case (int)StageSetGroupId.DeepSea:
             achievementName = "DEEP_SEA";
             break;
-        case 6:
+        case (int)StageSetGroupId.CherrySky:
             achievementName = "CHERRY_SKY";
             break;
-        case 7:
+        case (int)StageSetGroupId.SunflowerFields:
             achievementName = "SUNFLOWER_FIELDS";
             break;
 		}

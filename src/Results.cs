@@ -151,28 +151,28 @@ public class Results : MonoBehaviour
 				string stageSetNameForAchievement = string.Empty;
 				switch(GameController._controller._stageSetGroup._index)
 				{
-					case 0:
+					case (int)StageSetGroupId.Novice:
 						stageSetNameForAchievement = "NOVICE";
 						break;
-					case 1:
+					case (int)StageSetGroupId.Intermediate:
 						stageSetNameForAchievement = "INTERMEDIATE";
 						break;
-					case 2:
+					case (int)StageSetGroupId.Expert:
 						stageSetNameForAchievement = "EXPERT";
 						break;
-					case 3:
+					case (int)StageSetGroupId.Champion:
 						stageSetNameForAchievement = "CHAMPION";
 						break;
-					case 4:
+					case (int)StageSetGroupId.SecretSpy:
 						stageSetNameForAchievement = "SECRET_SPY";
 						break;
-					case 5:
+					case (int)StageSetGroupId.DeepSea:
 						stageSetNameForAchievement = "DEEP_SEA";
 						break;
-					case 6:
+					case (int)StageSetGroupId.CherrySky:
 						stageSetNameForAchievement = "CHERRY_SKY";
 						break;
-					case 7:
+					case (int)StageSetGroupId.SunflowerFields:
 						stageSetNameForAchievement = "SUNFLOWER_FIELDS";
 						break;
 				}
