@@ -45,12 +45,12 @@ public class DirectionsArrows : StageMechanic {
             // Left and right segments at the same index move together, shifting outward by 4 units
             // in opposite directions. _rightSegments needs at least as many entries as
             // _leftSegments.
-            SafeCoroutine launch1 = StartSafeCoroutine(MoveArrowRoutine(_leftSegments[arrowIndex], -4));
-            _moveRoutines.Enqueue(launch1);
-            launch1.StateChangeNotifier.Subscribe(StateChangeCallback);
-            SafeCoroutine launch2 = StartSafeCoroutine(MoveArrowRoutine(_rightSegments[arrowIndex], 4));
-            _moveRoutines.Enqueue(launch2);
-            launch2.StateChangeNotifier.Subscribe(StateChangeCallback);
+            SafeCoroutine leftLaunch = StartSafeCoroutine(MoveArrowRoutine(_leftSegments[arrowIndex], -4));
+            _moveRoutines.Enqueue(leftLaunch);
+            leftLaunch.StateChangeNotifier.Subscribe(StateChangeCallback);
+            SafeCoroutine rightLaunch = StartSafeCoroutine(MoveArrowRoutine(_rightSegments[arrowIndex], 4));
+            _moveRoutines.Enqueue(rightLaunch);
+            rightLaunch.StateChangeNotifier.Subscribe(StateChangeCallback);
             // A new pair launches every 0.25 s. Each move lasts 1 s, so about four pairs are in
             // flight at once.
             yield return new WaitForSecondsStageMechanic(this, 0.25f);
