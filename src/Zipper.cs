@@ -10,14 +10,14 @@ public class Zipper : StageMechanic {
 	public float _zipDelay;
 	public Rigidbody[] _zipperParts;
 
-	private SafeCoroutine _zipRotuine;
+	private SafeCoroutine _zipRoutine;
 	private SafeCoroutine[] _moveRoutines;
 	private InstantiatedStage _instantiatedStage;
 
 	private void Start() {
 		_instantiatedStage = GetComponentInParent<InstantiatedStage>();
 		_moveRoutines = new SafeCoroutine[_zipperParts.Length];
-		_zipRotuine = StartSafeCoroutine(ZipRoutine());
+		_zipRoutine = StartSafeCoroutine(ZipRoutine());
 	}
 
 	private IEnumerator ZipRoutine() {
@@ -68,14 +68,14 @@ public class Zipper : StageMechanic {
 	#region StageMechanic Implementation
 
 	protected override void PauseImplementation() {
-		_zipRotuine.Pause();
+		_zipRoutine.Pause();
 		foreach (var coroutine in _moveRoutines)
 			if (coroutine != null && coroutine.IsRunning)
 				coroutine.Pause();
 	}
 
 	protected override void ResumeImplementation() {
-		_zipRotuine.Resume();
+		_zipRoutine.Resume();
 		foreach (var coroutine in _moveRoutines)
 			if (coroutine != null && coroutine.IsPaused)
 				coroutine.Resume();
