@@ -31,22 +31,22 @@ public class RollBackAndForth : StageMechanic
         Vector3 startPos = transform.position;
         // Far end of the path: _distance along the object's forward after _anglesToFaceForward is
         // applied.
-        Vector3 vector = transform.position + transform.rotation * _refRotation * Vector3.forward * _distance;
+        Vector3 endPos = transform.position + transform.rotation * _refRotation * Vector3.forward * _distance;
         // Before the stage starts, places the object partway along the first leg by _offset
         // seconds of eased progress, so the first Roll continues from here.
-        Vector3 vector2 = startPos + (vector - startPos) * MathHelper.SmoothLerpAmount(_offset / _duration);
-        Quaternion rotation = GetRotation(vector2, transform.position, 1);
-        SetPositionAndRotation(vector2, rotation, instant: true);
+        Vector3 offsetPos = startPos + (endPos - startPos) * MathHelper.SmoothLerpAmount(_offset / _duration);
+        Quaternion rotation = GetRotation(offsetPos, transform.position, 1);
+        SetPositionAndRotation(offsetPos, rotation, instant: true);
         PlayerIndex playerIndex = GetComponentInParent<InstantiatedStage>()._playerIndex;
         // Nothing moves until this player's stage has started.
         yield return new WaitForStageStart(playerIndex);
         // The first leg starts its timer at _offset so it picks up where the pre-placement left
         // the object.
-        yield return this.StartSafeCoroutine(Roll(startPos, vector, 1, _offset));
+        yield return this.StartSafeCoroutine(Roll(startPos, endPos, 1, _offset));
         while (true)
         {
-            yield return this.StartSafeCoroutine(Roll(vector, startPos, -1));
-            yield return this.StartSafeCoroutine(Roll(startPos, vector, 1));
+            yield return this.StartSafeCoroutine(Roll(endPos, startPos, -1));
+            yield return this.StartSafeCoroutine(Roll(startPos, endPos, 1));
         }
     }
 
@@ -64,10 +64,10 @@ public class RollBackAndForth : StageMechanic
             // the leg ends after one step.
             timer = Mathf.Min(timer + Time.fixedDeltaTime, _duration);
             float t = MathHelper.SmoothLerpAmount(timer / _duration);
-            Vector3 vector = Vector3.Lerp(startPos, endPos, t);
-            Quaternion rotation = GetRotation(vector, prevPos, dir);
-            SetPositionAndRotation(vector, rotation);
-            prevPos = vector;
+            Vector3 newPos = Vector3.Lerp(startPos, endPos, t);
+            Quaternion rotation = GetRotation(newPos, prevPos, dir);
+            SetPositionAndRotation(newPos, rotation);
+            prevPos = newPos;
             yield return new WaitForFixedUpdate();
         }
         while (timer < _duration);
@@ -84,7 +84,7 @@ public class RollBackAndForth : StageMechanic
     {
         // Instant moves write the transform directly so placement takes effect before physics
         // runs; otherwise the rigidbody is moved so contacts are resolved.
-        if ((bool)_rigidbody && !instant)
+        if (_rigidbody && !instant)
         {
             _rigidbody.MovePosition(position);
             _rigidbody.MoveRotation(rotation);
