@@ -31,10 +31,10 @@ namespace RetroGame
 			if (_controller.GameIsRunning && !_controller._paused)
 			{
 				_rectTransform.anchoredPosition += _dpad.GetMovement() * RetroGameController.GRID_SIZE * Time.fixedDeltaTime;
-				// 96 is FIELD_SIZE; the result of 40 keeps the sprite fully inside the field.
-				int fieldSize = 96 / 2 - RetroGameController.GRID_SIZE / 2;
-				float x = Mathf.Clamp(_rectTransform.anchoredPosition.x, -fieldSize, fieldSize);
-				float y = Mathf.Clamp(_rectTransform.anchoredPosition.y, -fieldSize, fieldSize);
+				// The result of 40 keeps the sprite fully inside the field.
+				int bounds = RetroGameController.FIELD_SIZE / 2 - RetroGameController.GRID_SIZE / 2;
+				float x = Mathf.Clamp(_rectTransform.anchoredPosition.x, -bounds, bounds);
+				float y = Mathf.Clamp(_rectTransform.anchoredPosition.y, -bounds, bounds);
 				_rectTransform.anchoredPosition = new Vector2(x, y);
 			}
 		}
@@ -72,12 +72,12 @@ namespace RetroGame
 			float dist;
 			float posX, posY;
 			// Same 40-pixel limit as the player clamp.
-			var fieldSize = 96 / 2 - RetroGameController.GRID_SIZE / 2;
+			var bounds = RetroGameController.FIELD_SIZE / 2 - RetroGameController.GRID_SIZE / 2;
 			do
 			{
 				var rng = _controller.RandomHelper;
-				posX = rng.Range(-fieldSize, fieldSize);
-				posY = rng.Range(-fieldSize, fieldSize);
+				posX = rng.Range(-bounds, bounds);
+				posY = rng.Range(-bounds, bounds);
 				_star.anchoredPosition = new Vector3(posX, posY);
 				var vec = _star.anchoredPosition - _rectTransform.anchoredPosition;
 				dist = vec.magnitude;
