@@ -58,25 +58,23 @@ namespace RetroGame
 		{
 			float posX;
 			float posY;
-			int fieldSize = RetroGameController.FIELD_SIZE;
-			int gridSize = _gridSize;
 			var rng = _controller.RandomHelper;
 
 			// Largest in-field offset, e.g. 96/2 - 16/2 = 40.
-			int bounds = fieldSize / 2 - gridSize / 2;
+			int bounds = RetroGameController.FIELD_SIZE / 2 - _gridSize / 2;
 			int dir = rng.GetValue() >= 0.5f ? 1 : -1;
 			bool isHorizontal = rng.GetValue() >= 0.5f;
 
 			if (isHorizontal)
 			{
 				// Spawns on the side opposite its direction so it moves across the field.
-				posX = (_areaSize.x / 2f + gridSize / 2) * -dir;
+				posX = (_areaSize.x / 2f + _gridSize / 2) * -dir;
 				posY = rng.Range(-bounds, bounds);
 			}
 			else
 			{
 				posX = rng.Range(-bounds, bounds);
-				posY = (_areaSize.y / 2f + gridSize / 2) * -dir;
+				posY = (_areaSize.y / 2f + _gridSize / 2) * -dir;
 			}
 
 			GetComponent<RectTransform>().anchoredPosition = new Vector2(posX, posY);
