@@ -43,15 +43,15 @@ namespace Utility
         private IEnumerator RotateCameraRoutine()
         {
             ActivateGameObjects(false);
-            Bounds stageCenter = GetStageBounds();
+            Bounds stageBounds = GetStageBounds();
             Camera cam = Camera.main;
             // Start angle is random, and so is the direction below, so repeated orbits give
             // different shots.
             float randAngle = Random.value * 360;
             // Horizontal diagonal of the stage bounds, e.g. 30 x 40 gives 50, so the camera starts
             // outside the stage footprint.
-            float distZ = new Vector2(stageCenter.size.x, stageCenter.size.z).magnitude;
-            cam.transform.position = stageCenter.center + MathHelper.DegreesToVector3(randAngle) * distZ + Vector3.up * stageCenter.size.y * 2;
+            float distZ = new Vector2(stageBounds.size.x, stageBounds.size.z).magnitude;
+            cam.transform.position = stageBounds.center + MathHelper.DegreesToVector3(randAngle) * distZ + Vector3.up * stageBounds.size.y * 2;
             // Degrees per second for a quarter turn over the whole duration, e.g. 90 / 8 = 11.25.
             float angles = 90 / _panDuration;
             if (Random.value > 0.5)
@@ -61,8 +61,8 @@ namespace Utility
             {
                 // Clamped so the final frame lands exactly on _panDuration and the loop ends.
                 timer = Mathf.Min(timer + Time.deltaTime, _panDuration);
-                cam.transform.position = cam.transform.position.RotatePointAroundPivot(stageCenter.center, Vector3.up * angles * Time.deltaTime);
-                cam.transform.LookAt(stageCenter.center);
+                cam.transform.position = cam.transform.position.RotatePointAroundPivot(stageBounds.center, Vector3.up * angles * Time.deltaTime);
+                cam.transform.LookAt(stageBounds.center);
                 yield return null;
             }
             ActivateGameObjects(true);
@@ -71,17 +71,17 @@ namespace Utility
         private IEnumerator PanCameraRoutine()
         {
             ActivateGameObjects(false);
-            Bounds stageCenter = GetStageBounds();
+            Bounds stageBounds = GetStageBounds();
             Camera cam = Camera.main;
             float randAngle = Random.value * 360;
-            float distZ = new Vector2(stageCenter.size.x, stageCenter.size.z).magnitude;
+            float distZ = new Vector2(stageBounds.size.x, stageBounds.size.z).magnitude;
             // This offset is from the world origin, not from the stage centre as in the orbit.
-            cam.transform.position = MathHelper.DegreesToVector3(randAngle) * distZ + Vector3.up * stageCenter.size.y * 2;
-            cam.transform.LookAt(stageCenter.center);
+            cam.transform.position = MathHelper.DegreesToVector3(randAngle) * distZ + Vector3.up * stageBounds.size.y * 2;
+            cam.transform.LookAt(stageBounds.center);
             Vector3 initPos = cam.transform.position;
             // Destination is the start point mirrored half a turn around the stage centre; the
             // lerp between them cuts a straight line across the stage.
-            Vector3 destPos = cam.transform.position.RotatePointAroundPivot(stageCenter.center, Vector3.up * 180f);
+            Vector3 destPos = cam.transform.position.RotatePointAroundPivot(stageBounds.center, Vector3.up * 180f);
             float timer = 0;
             while (timer < _panDuration)
             {
