@@ -97,15 +97,13 @@ public class SpikeFence : StageMechanic {
 		float zOffset = 0;
 
 		// Determine the hole's border directly from the hole index
-		int holeRowCount = _holeRowCount;
-		int holeColumnCount = _holeColumnCount;
 		// Border boundaries share their corner index: each border covers count minus one holes, so
 		// the four borders together cover the total hole count exactly.
-		int firstBorderEnd = holeRowCount - 1;
+		int firstBorderEnd = _holeRowCount - 1;
 		int secondBorderStart = firstBorderEnd;
-		int secondBorderEnd = firstBorderEnd + holeColumnCount - 1;
+		int secondBorderEnd = firstBorderEnd + _holeColumnCount - 1;
 		int thirdBorderStart = secondBorderEnd;
-		int thirdBorderEnd = thirdBorderStart + holeRowCount - 1;
+		int thirdBorderEnd = thirdBorderStart + _holeRowCount - 1;
 		int fourthBorderStart = thirdBorderEnd;
 
 		// Offsets are measured from the template position, which sits at hole 0; _invert mirrors
