@@ -39,9 +39,9 @@ public class Shockwave : StageMechanic
                 Rigidbody ring = _rings[i];
                 // Earlier rings rise higher. With 4 rings the heights are 2, 1.875, 1.75 and
                 // 1.625.
-                SafeCoroutine id = this.StartSafeCoroutine(ShockRing(ring, Vector3.up * ((_rings.Length - (i * 0.25f)) * 0.5f)));
-                id.StateChangeNotifier.Subscribe(StateChangeCallback);
-                _shockRoutines.Enqueue(id);
+                SafeCoroutine shockRoutine = this.StartSafeCoroutine(ShockRing(ring, Vector3.up * ((_rings.Length - (i * 0.25f)) * 0.5f)));
+                shockRoutine.StateChangeNotifier.Subscribe(StateChangeCallback);
+                _shockRoutines.Enqueue(shockRoutine);
                 // Successive rings start 0.15 s apart.
                 yield return new WaitForSecondsStageMechanic(this, 0.15f);
             }
