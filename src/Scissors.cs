@@ -62,16 +62,16 @@ public class Scissors : StageMechanic
             // Every segment, including the one just respawned, moves 3 units over 1 s.
             foreach (Rigidbody segment in _frontQueue)
             {
-                SafeCoroutine id = this.StartSafeCoroutine(MoveSegmentRoutine(segment, Vector3.forward * 3f));
-                id.StateChangeNotifier.Subscribe(StateChangeCallback);
-                _moveRoutines.Enqueue(id);
+                SafeCoroutine moveRoutine = this.StartSafeCoroutine(MoveSegmentRoutine(segment, Vector3.forward * 3f));
+                moveRoutine.StateChangeNotifier.Subscribe(StateChangeCallback);
+                _moveRoutines.Enqueue(moveRoutine);
             }
 
             foreach (Rigidbody segment in _backQueue)
             {
-                SafeCoroutine id = this.StartSafeCoroutine(MoveSegmentRoutine(segment, Vector3.back * 3f));
-                id.StateChangeNotifier.Subscribe(StateChangeCallback);
-                _moveRoutines.Enqueue(id);
+                SafeCoroutine moveRoutine = this.StartSafeCoroutine(MoveSegmentRoutine(segment, Vector3.back * 3f));
+                moveRoutine.StateChangeNotifier.Subscribe(StateChangeCallback);
+                _moveRoutines.Enqueue(moveRoutine);
             }
 
             // This 2.75 s wait covers the 1 s move plus the idle gap before the next drop.
