@@ -17,11 +17,11 @@ public class Updraft : MonoBehaviour {
 		// from the first physics step.
 		yield return new WaitForStageStart(_playerIndex);
 
-		var obj = Instantiate(_updraftParticles, transform);
-		obj.transform.position = transform.position + new Vector3(0, 1, 0);
-		obj.transform.rotation = Quaternion.Euler(-90, 0, 0);
+		var particles = Instantiate(_updraftParticles, transform);
+		particles.transform.position = transform.position + new Vector3(0, 1, 0);
+		particles.transform.rotation = Quaternion.Euler(-90, 0, 0);
 
-		var shapeModule = obj.GetComponent<ParticleSystem>().shape;
+		var shapeModule = particles.GetComponent<ParticleSystem>().shape;
 		shapeModule.radius = _radius;
 
 		GetComponent<AudioSource>().Play();

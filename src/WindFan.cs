@@ -14,8 +14,8 @@ public class WindFan : MonoBehaviour {
 
 		yield return new WaitForStageStart(_playerIndex);
 
-		var obj = Instantiate(_windParticles, transform);
-		obj.transform.position = _propeller.transform.position;
+		var particles = Instantiate(_windParticles, transform);
+		particles.transform.position = _propeller.transform.position;
 
 		GetComponent<AudioSource>().Play();
 	}
