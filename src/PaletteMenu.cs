@@ -36,11 +36,11 @@ public class PaletteMenu : PopUpMenu
 		_selectingPattern = true;
 		// Width of one grid column including spacing; the box widens or narrows by this much per
 		// column beyond four.
-		float num = _gridLayoutGroup.spacing.x + _gridLayoutGroup.cellSize.x;
+		float columnWidth = _gridLayoutGroup.spacing.x + _gridLayoutGroup.cellSize.x;
 		// Patterns are laid out four to a column, so 10 patterns give ceil(10 / 4) = 3 columns and
 		// a box one column narrower than its initial size.
-		_columnCount = (int)Mathf.Ceil((float)patterns.Length / 4f);
-		_box.sizeDelta = new Vector2(_initBoxSize.x + num * (float)(_columnCount - 4), _initBoxSize.y);
+		_columnCount = (int)Mathf.Ceil(patterns.Length / 4f);
+		_box.sizeDelta = new Vector2(_initBoxSize.x + columnWidth * (_columnCount - 4), _initBoxSize.y);
 		// The template stays as the prototype for clones; every other child is destroyed
 		// immediately and the index steps back so the shifted child at this position is not
 		// skipped.
@@ -53,8 +53,7 @@ public class PaletteMenu : PopUpMenu
 				i--;
 			}
 		}
-		SkinPattern[] array = patterns;
-		foreach (SkinPattern skinPattern in array)
+		foreach (SkinPattern skinPattern in patterns)
 		{
 			RawImage rawImage = UnityEngine.Object.Instantiate(_templateImage, _templateImage.transform.parent);
 			rawImage.gameObject.SetActive(value: true);
@@ -94,8 +93,7 @@ public class PaletteMenu : PopUpMenu
 				i--;
 			}
 		}
-		SkinColor[] array = colors;
-		foreach (SkinColor skinColor in array)
+		foreach (SkinColor skinColor in colors)
 		{
 			RawImage rawImage = UnityEngine.Object.Instantiate(_templateImage, _templateImage.transform.parent);
 			rawImage.gameObject.SetActive(value: true);
