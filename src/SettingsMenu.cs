@@ -128,9 +128,9 @@ public abstract class SettingsMenu : PopUpMenu
 	protected string WrapInArrows(string text, bool showLeftArrow, bool showRightArrow)
 	{
 		// Alpha #ff shows the arrow fully, #55 dims it.
-		string text2 = "<alpha=" + (showLeftArrow ? "#ff" : "#55") + "><</color> ";
-		string text3 = " <alpha=" + (showRightArrow ? "#ff" : "#55") + ">></color>";
-		return text2 + text + text3;
+		string leftArrow = "<alpha=" + (showLeftArrow ? "#ff" : "#55") + "><</color> ";
+		string rightArrow = " <alpha=" + (showRightArrow ? "#ff" : "#55") + ">></color>";
+		return leftArrow + text + rightArrow;
 	}
 
 	protected override bool OnBeforeDisappeared(bool confirmed)
