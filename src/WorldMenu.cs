@@ -109,7 +109,7 @@ public class WorldMenu : PopUpMenu
             stageTransform.GetComponent<Image>().sprite = medalSet._stages[i]._thumbnail;
 
             // Medal and time
-            int currentStageIndex = _worldIndex * 10 + i;
+            int currentStageIndex = _worldIndex * GameController.STAGES_PER_WORLD + i;
 
             Medal medal = GameController._controller.GameData._stageMedals[currentStageIndex];
             Transform medalTransform = stageTransform.GetChild(0);

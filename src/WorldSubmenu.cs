@@ -28,7 +28,7 @@ public abstract class WorldSubmenu : RotatingIconSubmenu
             MainMenu._menu._platinumIcon.gameObject.SetActive(GameController._controller.GameData._showPlatinumTimes);
 
             // Each world owns 10 consecutive medal entries; world 2 reads entries 20 to 29.
-            var medals = GameController._controller.GameData._stageMedals.Skip(index * 10).Take(10);
+            var medals = GameController._controller.GameData._stageMedals.Skip(index * GameController.STAGES_PER_WORLD).Take(GameController.STAGES_PER_WORLD);
             // Counts are cumulative: a platinum stage also counts toward gold, silver and bronze.
             MainMenu._menu._platinumCount.text = medals.Count(o => o >= Medal.Platinum).ToString();
             MainMenu._menu._goldCount.text = medals.Count(o => o >= Medal.Gold).ToString();
