@@ -28,10 +28,10 @@ public abstract class RotatingIconSubmenu : MainMenuSubmenu
                 var pivot = icon.GetChild(0);
                 // Snaps the target to the nearest multiple of 180 degrees, so an icon that stops
                 // halfway settles face-on, either front or back.
-                var euler = _iconInitRot * Quaternion.Euler(Vector3.forward * (Mathf.Round(pivot.eulerAngles.y / 180f) * 180f));
+                var targetRotation = _iconInitRot * Quaternion.Euler(Vector3.forward * (Mathf.Round(pivot.eulerAngles.y / 180f) * 180f));
                 // Frame-rate dependent easing; a factor above 1 would overshoot on frames longer
                 // than 0.4 s.
-                pivot.rotation = Quaternion.Lerp(pivot.rotation, euler, 2.5f * Time.deltaTime);
+                pivot.rotation = Quaternion.Lerp(pivot.rotation, targetRotation, 2.5f * Time.deltaTime);
             }
         }
     }
