@@ -52,8 +52,8 @@ public class ShuffleMenu : PopUpMenu
                 _decks.Add(deck);
             }
 
-            var totalStageCount = group._stageSet._stages.Length;
-            if(GameController._controller.GameData._unlockedStageCount[group._index] > totalStageCount)
+            var mainStageCount = group._stageSet._stages.Length;
+            if(GameController._controller.GameData._unlockedStageCount[group._index] > mainStageCount)
             {
                 var deck = Instantiate(_templateDeck, _templateDeck.transform.parent);
                 deck.SetStageSet(group._encoreSet);
