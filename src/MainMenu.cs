@@ -151,7 +151,7 @@ public class MainMenu : MonoBehaviour
 
         // Checks stage sets 1 to 7; a set unlocks when the previous one is cleared. The break
         // limits this to one unlock per menu load.
-        for (int i = 1; i < 8; i++)
+        for (int i = 1; i < GameController.DIFFICULTY_COUNT; i++)
         {
             if (GameController._controller.GameData._clearedStageSet[i - 1] && !GameController._controller.GameData._unlockedStageSet[i])
             {
@@ -257,9 +257,9 @@ public class MainMenu : MonoBehaviour
         _voiceSource.playOnAwake = false;
 
         // => display moon world background if true
-        bool condition = GameController._controller.GameData._stageMedals.Take(110).All(o => o >= Medal.Platinum);
+        bool showMoonWorld = GameController._controller.GameData._stageMedals.Take(GameController.REGULAR_STAGE_COUNT).All(o => o >= Medal.Platinum);
 
-        var world = condition
+        var world = showMoonWorld
             ? GameController._controller.MoonAssets
             : GameController._controller.AlpineAssets;
         RenderSettings.skybox = world._sky;
@@ -268,7 +268,7 @@ public class MainMenu : MonoBehaviour
 
         // Turns off the first child AudioSource when the moon world is shown; the menu's own
         // sources added above are not children.
-        if (condition)
+        if (showMoonWorld)
             GetComponentsInChildren<AudioSource>().First(o => o.gameObject != gameObject).enabled = false;
     }
 
@@ -358,8 +358,8 @@ public class MainMenu : MonoBehaviour
         {
             // Direction follows sibling order: a later sibling enters from above, an earlier one
             // from below.
-            var newIndex = newSubmenu.transform.GetSiblingIndex() > _submenu.transform.GetSiblingIndex() ? 1 : -1;
-            shift *= newIndex;
+            var direction = newSubmenu.transform.GetSiblingIndex() > _submenu.transform.GetSiblingIndex() ? 1 : -1;
+            shift *= direction;
         }
         else
             shift *= oldSubmenu == null ? -1 : 1;
@@ -401,7 +401,7 @@ public class MainMenu : MonoBehaviour
             _canSelect = true;
             // The cached index is updated only for real submenus, so hiding the carousel keeps the
             // last one to restore.
-            _cachedSubmenuIndex = Array.IndexOf(_submenus.ToArray(), newSubmenu);
+            _cachedSubmenuIndex = Array.IndexOf(_submenus, newSubmenu);
         }
 
         _transitioning = false;
@@ -429,7 +429,7 @@ public class MainMenu : MonoBehaviour
         // while no earlier mode option is hidden.
         var selectedMode = (int)GameController._controller._gameMode;
         _modeIcon.sprite = _gameModeSubmenu._options[selectedMode]._sprite;
-        _modeName.text = LocalizationController.LocalizeText(_gameModeSubmenu._options[(int)selectedMode]._title);
+        _modeName.text = LocalizationController.LocalizeText(_gameModeSubmenu._options[selectedMode]._title);
 
         // Shown moves the icon to x = 0 keeping its y; hidden returns it to its scene position.
         var targetPos = show ? new Vector2(0, _modeIconInitPos.y) : _modeIconInitPos;
