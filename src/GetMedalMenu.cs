@@ -94,7 +94,7 @@ public class GetMedalMenu : PopUpMenu
 		bool dataChanged = false;
 		RunController runController = Player.GetPlayer()._runController;
 		// Stage data is stored 10 per medal set, e.g. set 2, stage 3 gives slot 23.
-		int stageIndex = GameController._controller._medalSet._index * 10 + StageController._controller.GetCurrentStageIndex();
+		int stageIndex = GameController._controller._medalSet._index * GameController.STAGES_PER_WORLD + StageController._controller.GetCurrentStageIndex();
 		float bestTime = GameController._controller.GameData._stageTimes[stageIndex];
 		// A stored time of 0 or less means no time yet, so any time is accepted.
 		if (bestTime <= 0f || runController._stageTime < bestTime)
@@ -111,8 +111,7 @@ public class GetMedalMenu : PopUpMenu
 		{
 			GameController._controller.GameData._stageMedals[stageIndex] = medalWon;
 			dataChanged = true;
-			string headerText = string.Empty;
-			headerText = ((medalsToAward > 1) ? LocalizationController.LocalizeText("<loc>speedrunMode.medalsWon</loc>") : LocalizationController.LocalizeText("<loc>speedrunMode.medalWon</loc>"));
+			string headerText = ((medalsToAward > 1) ? LocalizationController.LocalizeText("<loc>speedrunMode.medalsWon</loc>") : LocalizationController.LocalizeText("<loc>speedrunMode.medalWon</loc>"));
 			_header.text = headerText.Replace("<count>", "<color=#ff7777>" + medalsToAward + "</color>");
 		}
 		else
@@ -134,19 +133,19 @@ public class GetMedalMenu : PopUpMenu
 		// Each pass shows the next tier above the previous best, one medal at a time.
 		for (int i = 1; medalsToAward > 0; i++, medalsToAward--)
 		{
-			Image image = Object.Instantiate(_baseMedal, _baseMedal.transform.parent);
-			_medalCopies.Add(image);
-			SetMedalSprite(image, medal + i);
-			Vector2 anchoredPosition = image.rectTransform.anchoredPosition;
-			Vector3 localScale = image.transform.localScale;
-			image.rectTransform.anchoredPosition += Vector2.up * 100f;
-			image.transform.localScale *= 1.5f;
-			image.color = new Color(1f, 1f, 1f, 0f);
-			image.rectTransform.DOAnchorPos(anchoredPosition, 0.5f);
-			image.transform.DOScale(localScale, 0.5f);
-			image.DOFade(1f, 0.5f);
+			Image medalCopy = Object.Instantiate(_baseMedal, _baseMedal.transform.parent);
+			_medalCopies.Add(medalCopy);
+			SetMedalSprite(medalCopy, medal + i);
+			Vector2 targetPosition = medalCopy.rectTransform.anchoredPosition;
+			Vector3 targetScale = medalCopy.transform.localScale;
+			medalCopy.rectTransform.anchoredPosition += Vector2.up * 100f;
+			medalCopy.transform.localScale *= 1.5f;
+			medalCopy.color = new Color(1f, 1f, 1f, 0f);
+			medalCopy.rectTransform.DOAnchorPos(targetPosition, 0.5f);
+			medalCopy.transform.DOScale(targetScale, 0.5f);
+			medalCopy.DOFade(1f, 0.5f);
 			// Pitch rises 0.25 per tier, so each higher medal sounds higher.
-			float pitch = 1f + (float)((int)medal + i - 1) * 0.25f;
+			float pitch = 1f + ((int)medal + i - 1) * 0.25f;
 			_medalAudioSource.clip = _sfxMedalAppear;
 			_medalAudioSource.pitch = pitch;
 			_medalAudioSource.Play();
@@ -196,11 +195,11 @@ public class GetMedalMenu : PopUpMenu
 
 	private void SetAchievements(int stageIndex, Medal medalWon)
 	{
-		int worldIndex = stageIndex / 10;
+		int worldIndex = stageIndex / GameController.STAGES_PER_WORLD;
 		IntStatId intStatId = (IntStatId)System.Enum.Parse(typeof(IntStatId), "W" + (worldIndex + 1) + "GoldMedals");
-		// Counts medals of value 3 or above in this world's 10 slots; the stat name is built as
+		// Counts medals of Gold or above in this world's 10 slots; the stat name is built as
 		// "W" + world number + "GoldMedals", and Enum.Parse throws if no such value exists.
-		int statValue = GameController._controller.GameData._stageMedals.Skip(worldIndex * 10).Take(10).Count((Medal o) => (int)o >= 3);
+		int statValue = GameController._controller.GameData._stageMedals.Skip(worldIndex * GameController.STAGES_PER_WORLD).Take(GameController.STAGES_PER_WORLD).Count((Medal o) => o >= Medal.Gold);
 		AchievementController._controller.SetIntStat(intStatId, statValue, true);
 		if (medalWon == Medal.Platinum)
 		{
@@ -212,9 +211,9 @@ public class GetMedalMenu : PopUpMenu
 		}
 		// Slots 0..109 are base stages, 110..139 one extra range, and from 140 on another; the
 		// "extra" count covers everything from 110 on.
-		AchievementController._controller.SetIntStat(IntStatId.PlatinumMedals, GameController._controller.GameData._stageMedals.Take(110).Count((Medal o) => o == Medal.Platinum), true);
-		AchievementController._controller.SetIntStat(IntStatId.DLCPlatinumMedals, GameController._controller.GameData._stageMedals.Skip(110).Take(30).Count((Medal o) => o == Medal.Platinum), true);
-		AchievementController._controller.SetIntStat(IntStatId.ExtraPlatinumMedals, GameController._controller.GameData._stageMedals.Skip(110).Count((Medal o) => o == Medal.Platinum), true);
+		AchievementController._controller.SetIntStat(IntStatId.PlatinumMedals, GameController._controller.GameData._stageMedals.Take(GameController.REGULAR_STAGE_COUNT).Count((Medal o) => o == Medal.Platinum), true);
+		AchievementController._controller.SetIntStat(IntStatId.DLCPlatinumMedals, GameController._controller.GameData._stageMedals.Skip(GameController.REGULAR_STAGE_COUNT).Take(30).Count((Medal o) => o == Medal.Platinum), true);
+		AchievementController._controller.SetIntStat(IntStatId.ExtraPlatinumMedals, GameController._controller.GameData._stageMedals.Skip(GameController.REGULAR_STAGE_COUNT).Count((Medal o) => o == Medal.Platinum), true);
 		AchievementController._controller.SetIntStat(IntStatId.DeluxePlatinumMedals, GameController._controller.GameData._stageMedals.Skip(140).Count((Medal o) => o == Medal.Platinum), true);
 	}
 
@@ -222,8 +221,8 @@ public class GetMedalMenu : PopUpMenu
 	{
 		// The last option is always "main menu", and its index depends on whether the next-stage
 		// option is shown.
-		bool flag = (_menuItemCount == 2 && base._selectionIndex == 1) || (_menuItemCount == 3 && base._selectionIndex == 2);
-		if (!confirmed || flag)
+		bool mainMenuChosen = (_menuItemCount == 2 && base._selectionIndex == 1) || (_menuItemCount == 3 && base._selectionIndex == 2);
+		if (!confirmed || mainMenuChosen)
 		{
 			Player.GetPlayer()._actUponFadeOut = false;
 			FadeController._controller.FadeOut("Main Menu");
@@ -246,8 +245,8 @@ public class GetMedalMenu : PopUpMenu
 
 	protected override void OnAfterDisappeared(bool confirmed)
 	{
-		bool flag = (_menuItemCount == 2 && base._selectionIndex == 1) || (_menuItemCount == 3 && base._selectionIndex == 2);
-		if (confirmed && !flag)
+		bool mainMenuChosen = (_menuItemCount == 2 && base._selectionIndex == 1) || (_menuItemCount == 3 && base._selectionIndex == 2);
+		if (confirmed && !mainMenuChosen)
 		{
 			// The cursor is locked again only when gameplay continues, not when going back to the
 			// main menu by the option or by cancelling.
