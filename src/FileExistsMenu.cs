@@ -124,8 +124,7 @@ public class FileExistsMenu : PopUpMenu
 			if (base._selectionIndex == 0)
 			{
 				ShuffleRunData shuffleRunData = GameController._controller.GameData._shuffleRunData;
-				StageSet[] stageSetsFromIndex = StageHelper.GetStageSetsFromIndex(shuffleRunData.StageSetIndices);
-				GameController._controller._shuffleModeSets = stageSetsFromIndex;
+				GameController._controller._shuffleModeSets = StageHelper.GetStageSetsFromIndex(shuffleRunData.StageSetIndices);
 				((StageSetSubmenu)MainMenu._menu._stageSetSubmenu).StartMode(false, shuffleRunData.StageIndex).SetMaterial(MainMenu._menu._shuffleBox);
 			}
 			else
@@ -179,9 +178,9 @@ public class FileExistsMenu : PopUpMenu
 			_stageName.SetText(LocalizationController.LocalizeText(StageHelper.GetShuffleStageName(shuffleRunData.StageSetIndices, shuffleRunData.StageIndex, shuffleRunData.ClearedStages.Count((bool o) => o))));
 			_deathIcon.sprite = _heartIcon;
 			_deathIcon.SetNativeSize();
-			_starsCount.SetText(((int)shuffleRunData.Stars).ToString());
+			_starsCount.SetText(shuffleRunData.Stars.ToString());
 			_stagesClearedCount.SetText(shuffleRunData.ClearedStages.Count((bool o) => o) + "/" + shuffleRunData.ClearedStages.Length);
-			_livesCount.SetText(((int)shuffleRunData.Lives).ToString());
+			_livesCount.SetText(shuffleRunData.Lives.ToString());
 		}
 		_deathCount.SetText(runData.DeathCount.ToString());
 		_goldCount.SetText(runData.GoldCount.ToString());
@@ -210,10 +209,10 @@ public class FileExistsMenu : PopUpMenu
 				for (int index = 0; index < stageSetIndices.Length; index++)
 				{
 					int stageSetIndex = stageSetIndices[index];
-					RectTransform rectTransform = UnityEngine.Object.Instantiate(_deckTemplate, _deckTemplate.transform.parent);
-					rectTransform.gameObject.SetActive(true);
-					rectTransform.transform.GetChild(0).GetComponent<Image>().sprite = allStageSets.Single((StageSet o) => o._index == stageSetIndex)._cardIcon;
-					_instantiatedDecks.Add(rectTransform);
+					RectTransform deck = UnityEngine.Object.Instantiate(_deckTemplate, _deckTemplate.transform.parent);
+					deck.gameObject.SetActive(true);
+					deck.transform.GetChild(0).GetComponent<Image>().sprite = allStageSets.Single((StageSet o) => o._index == stageSetIndex)._cardIcon;
+					_instantiatedDecks.Add(deck);
 				}
 				break;
 			}
@@ -245,10 +244,10 @@ public class FileExistsMenu : PopUpMenu
 		}
 		// Grows the box by the change in row count only, e.g. going from 1 to 2 rows adds one
 		// panel height; the selection bar and grid move down by the same amount.
-		Vector2 vector = (float)(stats.Length - _statsRowCount) * new Vector2(0f, _statsSize.y);
-		_box.sizeDelta += vector;
-		_selectionBar.anchoredPosition -= vector;
-		_gridLayoutGroup.GetComponent<RectTransform>().anchoredPosition -= vector;
+		Vector2 growth = (stats.Length - _statsRowCount) * new Vector2(0f, _statsSize.y);
+		_box.sizeDelta += growth;
+		_selectionBar.anchoredPosition -= growth;
+		_gridLayoutGroup.GetComponent<RectTransform>().anchoredPosition -= growth;
 		_statsRowCount = stats.Length;
 	}
 }
