@@ -11,11 +11,11 @@ public class AudioSettingsMenu : SettingsMenu
     {
         base.Awake();
 
-        var obj = new GameObject("Voice");
-        obj.transform.SetParent(transform, false);
-        _voiceSource = obj.AddComponent<AudioSource>();
+        var voiceObject = new GameObject("Voice");
+        voiceObject.transform.SetParent(transform, false);
+        _voiceSource = voiceObject.AddComponent<AudioSource>();
         _voiceSource.playOnAwake = false;
-        _reverbFilter = obj.AddComponent<AudioReverbFilter>();
+        _reverbFilter = voiceObject.AddComponent<AudioReverbFilter>();
         // Zero decay keeps the filter from adding a tail when only enabled for the second
         // announcer.
         _reverbFilter.decayTime = 0f;
@@ -175,7 +175,7 @@ public class AudioSettingsMenu : SettingsMenu
     protected override void UpdateUI()
     {
         // Volume 7 fills 0.7 of the bar.
-        float fill = (float)_audioVisualSettings._audioVolume / 10f;
+        float fill = _audioVisualSettings._audioVolume / 10f;
         UpdateBar(_portionGroups[0].transform.GetChild(0), fill);
 
         // Arrow flags show which way the value can still move: on allows left, off allows right.

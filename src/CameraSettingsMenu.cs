@@ -138,7 +138,7 @@ public class CameraSettingsMenu : SettingsMenu
 	protected override void UpdateUI()
 	{
 		// Maps sensitivity 0..10 to a bar fill of 0..1, e.g. 7 gives 0.7.
-		float sensitivity = (float)base._audioVisualSettings._cameraSensitivity / 10f;
+		float sensitivity = base._audioVisualSettings._cameraSensitivity / 10f;
 		UpdateBar(base._portionGroups[0].transform.GetChild(0), sensitivity);
 		// The arrow flags show which way the value can still move: inverted can only go left,
 		// normal only right.
