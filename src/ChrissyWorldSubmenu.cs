@@ -16,15 +16,15 @@ public class ChrissyWorldSubmenu : WorldSubmenu
 				_worldOffset--;
 			}
 		}
-		string path2 = "dlc/sunflower";
-		if (AssetBundleHelper._helper.IsBundleLoaded(path2))
+		string sunflowerPath = "dlc/sunflower";
+		if (AssetBundleHelper._helper.IsBundleLoaded(sunflowerPath))
 		{
 			MainMenuOption[] toAdd = new MainMenuOption[]
 			{
-				AssetBundleHelper._helper.LoadAsset<MainMenuOption>(path2, "Assets/_DLC/_Data/Main Menu/Worlds/W15.asset"),
-				AssetBundleHelper._helper.LoadAsset<MainMenuOption>(path2, "Assets/_DLC/_Data/Main Menu/Worlds/W16.asset"),
-				AssetBundleHelper._helper.LoadAsset<MainMenuOption>(path2, "Assets/_DLC/_Data/Main Menu/Worlds/W17.asset"),
-				AssetBundleHelper._helper.LoadAsset<MainMenuOption>(path2, "Assets/_DLC/_Data/Main Menu/Worlds/W18.asset")
+				AssetBundleHelper._helper.LoadAsset<MainMenuOption>(sunflowerPath, "Assets/_DLC/_Data/Main Menu/Worlds/W15.asset"),
+				AssetBundleHelper._helper.LoadAsset<MainMenuOption>(sunflowerPath, "Assets/_DLC/_Data/Main Menu/Worlds/W16.asset"),
+				AssetBundleHelper._helper.LoadAsset<MainMenuOption>(sunflowerPath, "Assets/_DLC/_Data/Main Menu/Worlds/W17.asset"),
+				AssetBundleHelper._helper.LoadAsset<MainMenuOption>(sunflowerPath, "Assets/_DLC/_Data/Main Menu/Worlds/W18.asset")
 			};
 			// The four sunflower worlds are added only when that bundle is loaded.
 			_options = _options.AppendArray(toAdd);

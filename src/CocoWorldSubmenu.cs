@@ -7,23 +7,23 @@ public class CocoWorldSubmenu : WorldSubmenu
 		// The worlds are added in pack order, so their place in the list depends on which packs
 		// are loaded.
 		_worldOffset = 0;
-		string path = "dlc/pack1";
-		if (AssetBundleHelper._helper.IsBundleLoaded(path))
+		string pack1Path = "dlc/pack1";
+		if (AssetBundleHelper._helper.IsBundleLoaded(pack1Path))
 		{
-			MainMenuOption mainMenuOption = AssetBundleHelper._helper.LoadAsset<MainMenuOption>(path, "Assets/_DLC/_Data/Main Menu/Worlds/W12.asset");
-			_options = _options.Append(mainMenuOption);
+			MainMenuOption worldOption = AssetBundleHelper._helper.LoadAsset<MainMenuOption>(pack1Path, "Assets/_DLC/_Data/Main Menu/Worlds/W12.asset");
+			_options = _options.Append(worldOption);
 		}
-		string path2 = "dlc/pack2";
-		if (AssetBundleHelper._helper.IsBundleLoaded(path2))
+		string pack2Path = "dlc/pack2";
+		if (AssetBundleHelper._helper.IsBundleLoaded(pack2Path))
 		{
-			MainMenuOption mainMenuOption2 = AssetBundleHelper._helper.LoadAsset<MainMenuOption>(path2, "Assets/_DLC/_Data/Main Menu/Worlds/W13.asset");
-			_options = _options.Append(mainMenuOption2);
+			MainMenuOption worldOption = AssetBundleHelper._helper.LoadAsset<MainMenuOption>(pack2Path, "Assets/_DLC/_Data/Main Menu/Worlds/W13.asset");
+			_options = _options.Append(worldOption);
 		}
-		string path3 = "dlc/pack3";
-		if (AssetBundleHelper._helper.IsBundleLoaded(path3))
+		string pack3Path = "dlc/pack3";
+		if (AssetBundleHelper._helper.IsBundleLoaded(pack3Path))
 		{
-			MainMenuOption mainMenuOption3 = AssetBundleHelper._helper.LoadAsset<MainMenuOption>(path3, "Assets/_DLC/_Data/Main Menu/Worlds/W14.asset");
-			_options = _options.Append(mainMenuOption3);
+			MainMenuOption worldOption = AssetBundleHelper._helper.LoadAsset<MainMenuOption>(pack3Path, "Assets/_DLC/_Data/Main Menu/Worlds/W14.asset");
+			_options = _options.Append(worldOption);
 		}
 		// Unlike the other world submenu, this one is always initialized, even with no options.
 		base.Initialize();
