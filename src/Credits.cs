@@ -29,7 +29,7 @@ public class Credits : MonoBehaviour
 
     void Start()
     {
-        int numAdded = _layoutGroup.transform.childCount;
+        int initialChildCount = _layoutGroup.transform.childCount;
         _layoutRect = _layoutGroup.GetComponent<RectTransform>();
         _layoutInitPos = _layoutRect.anchoredPosition;
         _canvasRect = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
@@ -43,7 +43,7 @@ public class Credits : MonoBehaviour
             var text = Instantiate(_creditsTextTemplate, _creditsTextTemplate.transform.parent);
             // Inserts each clone after earlier clones but ahead of the children that were already
             // in the layout, keeping entry order.
-            text.transform.SetSiblingIndex(_layoutGroup.transform.childCount - numAdded);
+            text.transform.SetSiblingIndex(_layoutGroup.transform.childCount - initialChildCount);
             _creditsTexts.Enqueue(text);
 
             var textObj = text.GetComponent<TextMeshProUGUI>();
