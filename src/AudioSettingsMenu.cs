@@ -18,7 +18,7 @@ public class AudioSettingsMenu : SettingsMenu
         _reverbFilter = voiceObject.AddComponent<AudioReverbFilter>();
         // Zero decay keeps the filter from adding a tail when only enabled for the second
         // announcer.
-        _reverbFilter.decayTime = 0f;
+        _reverbFilter.decayTime = GameController.BRIAN_REVERB_DECAY;
     }
 
     protected override void ScrollLeft()

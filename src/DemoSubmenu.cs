@@ -23,10 +23,10 @@ public class DemoSubmenu : MainMenuSubmenu
 			}
 			// The selected icon is moved up out of this submenu and its rotation removed so the
 			// box stays in place while it opens.
-			RectTransform rectTransform = _icons[_indexSelected];
-			rectTransform.SetParent(base.transform.parent);
-			Object.Destroy(rectTransform.GetComponentInChildren<RotateMenu>());
-			rectTransform.GetComponentInChildren<StageSetBox>().Open();
+			RectTransform selectedIcon = _icons[_indexSelected];
+			selectedIcon.SetParent(base.transform.parent);
+			Object.Destroy(selectedIcon.GetComponentInChildren<RotateMenu>());
+			selectedIcon.GetComponentInChildren<StageSetBox>().Open();
 			GameController._controller._inEncore = false;
 			GameController._controller._stageIndex = 0;
 			break;

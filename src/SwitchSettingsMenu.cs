@@ -26,7 +26,7 @@ public class SwitchSettingsMenu : SettingsMenu
         _voiceSource.playOnAwake = false;
         _reverbFilter = voiceObj.AddComponent<AudioReverbFilter>();
         // Starts with no reverb tail; the filter is only switched on for announcer value 1.
-        _reverbFilter.decayTime = 0.0f;
+        _reverbFilter.decayTime = GameController.BRIAN_REVERB_DECAY;
     }
 
     /// <summary>
