@@ -103,13 +103,12 @@ public class StageSelectMenu : PopUpMenu
 
     private void UpdateModeText()
     {
-        var shouldHide = true;
-        var status = GameController._controller._canJump;
-        if (!status)
+        var canJump = GameController._controller._canJump;
+        if (!canJump)
         {
             _modeText.text = LocalizationController.LocalizeText("<loc>menus.practiceMenu.switchToBlitz</loc>");
         }
-        else if(status == shouldHide)
+        else if(canJump)
         {
             _modeText.text = LocalizationController.LocalizeText("<loc>menus.practiceMenu.switchToNormal</loc>");
         }
