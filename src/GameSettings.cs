@@ -14,46 +14,46 @@ public class GameSettings : ISavable
 
 	public void UpdateData()
 	{
-		ControllerConfig defaultConfig = ControllerConfig.GetDefaultConfig(PlayerIndex.One);
-		ControllerConfig defaultConfig2 = ControllerConfig.GetDefaultConfig(PlayerIndex.Two);
+		ControllerConfig p1DefaultConfig = ControllerConfig.GetDefaultConfig(PlayerIndex.One);
+		ControllerConfig p2DefaultConfig = ControllerConfig.GetDefaultConfig(PlayerIndex.Two);
 		// A config with any empty action name is replaced by the default.
 		if (this._p1Config._axisConfigs.Any((InputAxis o) => string.IsNullOrEmpty(o._action)) || this._p1Config._keyConfigs.Any((InputKey o) => string.IsNullOrEmpty(o._action)))
 		{
-			this._p1Config = defaultConfig;
+			this._p1Config = p1DefaultConfig;
 		}
 		if (this._p2Config._axisConfigs.Any((InputAxis o) => string.IsNullOrEmpty(o._action)) || this._p2Config._keyConfigs.Any((InputKey o) => string.IsNullOrEmpty(o._action)))
 		{
-			this._p2Config = defaultConfig2;
+			this._p2Config = p2DefaultConfig;
 		}
 		// Configs saved without an Antigravity key get the default one appended.
 		if (!this._p1Config._keyConfigs.Any((InputKey o) => o._type == InputKeyType.Antigravity))
 		{
-			this._p1Config._keyConfigs.Add(defaultConfig._keyConfigs.FirstOrDefault((InputKey o) => o._type == InputKeyType.Antigravity));
+			this._p1Config._keyConfigs.Add(p1DefaultConfig._keyConfigs.FirstOrDefault((InputKey o) => o._type == InputKeyType.Antigravity));
 		}
 		if (!this._p2Config._keyConfigs.Any((InputKey o) => o._type == InputKeyType.Antigravity))
 		{
-			this._p2Config._keyConfigs.Add(defaultConfig2._keyConfigs.FirstOrDefault((InputKey o) => o._type == InputKeyType.Antigravity));
+			this._p2Config._keyConfigs.Add(p2DefaultConfig._keyConfigs.FirstOrDefault((InputKey o) => o._type == InputKeyType.Antigravity));
 		}
 		// First throws if Confirm or Pause is missing. When Pause shares Confirm's key, Confirm
 		// moves to Shift.
-		InputKey inputKey = this._p1Config._keyConfigs.First((InputKey o) => o._type == InputKeyType.Confirm);
-		if (this._p1Config._keyConfigs.First((InputKey o) => o._type == InputKeyType.Pause)._keyCode == inputKey._keyCode)
+		InputKey p1ConfirmKey = this._p1Config._keyConfigs.First((InputKey o) => o._type == InputKeyType.Confirm);
+		if (this._p1Config._keyConfigs.First((InputKey o) => o._type == InputKeyType.Pause)._keyCode == p1ConfirmKey._keyCode)
 		{
-			inputKey._keyCode = KeyCode.LeftShift;
+			p1ConfirmKey._keyCode = KeyCode.LeftShift;
 		}
-		InputKey inputKey2 = this._p2Config._keyConfigs.First((InputKey o) => o._type == InputKeyType.Confirm);
-		if (this._p2Config._keyConfigs.First((InputKey o) => o._type == InputKeyType.Pause)._keyCode == inputKey2._keyCode)
+		InputKey p2ConfirmKey = this._p2Config._keyConfigs.First((InputKey o) => o._type == InputKeyType.Confirm);
+		if (this._p2Config._keyConfigs.First((InputKey o) => o._type == InputKeyType.Pause)._keyCode == p2ConfirmKey._keyCode)
 		{
-			inputKey2._keyCode = KeyCode.RightShift;
+			p2ConfirmKey._keyCode = KeyCode.RightShift;
 		}
 		// Any two actions on one key reset the whole config to the defaults.
 		if (this._p1Config._keyConfigs.Select((InputKey o) => o._keyCode).Distinct<KeyCode>().Count<KeyCode>() != this._p1Config._keyConfigs.Count)
 		{
-			this._p1Config = defaultConfig;
+			this._p1Config = p1DefaultConfig;
 		}
 		if (this._p2Config._keyConfigs.Select((InputKey o) => o._keyCode).Distinct<KeyCode>().Count<KeyCode>() != this._p2Config._keyConfigs.Count)
 		{
-			this._p2Config = defaultConfig2;
+			this._p2Config = p2DefaultConfig;
 		}
 	}
 
