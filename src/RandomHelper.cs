@@ -27,12 +27,12 @@ public class RandomHelper
 	/// </summary>
 	public Vector3 GetDirectionVector()
 	{
-		float f = this.Range(0f, 6.28318548f);
-		float num = this.Range(-1f, 1f);
-		float num2 = Mathf.Sqrt(1f - Mathf.Pow(num, 2f));
-		float num3 = num2 * Mathf.Cos(f);
-		float y = num2 * Mathf.Sin(f);
-		return new Vector3(num3, y, num);
+		float angle = this.Range(0f, 6.28318548f);
+		float z = this.Range(-1f, 1f);
+		float radius = Mathf.Sqrt(1f - Mathf.Pow(z, 2f));
+		float x = radius * Mathf.Cos(angle);
+		float y = radius * Mathf.Sin(angle);
+		return new Vector3(x, y, z);
 	}
 
 	/// <summary>
