@@ -21,9 +21,9 @@ public class InputKey
 	/// </summary>
 	public void UpdateState(Rewired.Player player)
 	{
-		bool flag = player.GetButton(this._action);
+		bool button = player.GetButton(this._action);
 		bool key = UnityEngine.Input.GetKey(this._keyCode);
-		if (key || flag)
+		if (key || button)
 		{
 			if (this._state == InputKeyState.Released || this._state == InputKeyState.Idle)
 			{
