@@ -28,19 +28,19 @@ public class InputAxis
 	/// </summary>
 	public void UpdateValue(Rewired.Player player)
 	{
-		bool key = UnityEngine.Input.GetKey(this._positiveKey);
-		bool key2 = UnityEngine.Input.GetKey(this._negativeKey);
-		if (key2 && !key)
+		bool positiveHeld = UnityEngine.Input.GetKey(this._positiveKey);
+		bool negativeHeld = UnityEngine.Input.GetKey(this._negativeKey);
+		if (negativeHeld && !positiveHeld)
 		{
 			// Unscaled time keeps keyboard input responsive while the game is paused or slowed.
 			this._keyboardValue -= 1000f * Time.unscaledDeltaTime;
 		}
-		if (key && !key2)
+		if (positiveHeld && !negativeHeld)
 		{
 			this._keyboardValue += 1000f * Time.unscaledDeltaTime;
 		}
 		// Both keys or neither held: return toward zero at the same rate without overshooting.
-		if (!(key ^ key2))
+		if (!(positiveHeld ^ negativeHeld))
 		{
 			float d = 1000f * Time.unscaledDeltaTime;
 			if (Mathf.Abs(this._keyboardValue) > d)
@@ -64,10 +64,10 @@ public class InputAxis
 	/// </summary>
 	public void UpdateStates()
 	{
-		bool held = this._axisValue < -0.5f;
-		this._negativeState = this.GetUpdatedState(held, this._negativeState);
-		bool held2 = this._axisValue > 0.5f;
-		this._positiveState = this.GetUpdatedState(held2, this._positiveState);
+		bool negativeHeld = this._axisValue < -0.5f;
+		this._negativeState = this.GetUpdatedState(negativeHeld, this._negativeState);
+		bool positiveHeld = this._axisValue > 0.5f;
+		this._positiveState = this.GetUpdatedState(positiveHeld, this._positiveState);
 	}
 
 	/// <summary>
