@@ -33,16 +33,16 @@ public class InputAxis
 		if (negativeHeld && !positiveHeld)
 		{
 			// Unscaled time keeps keyboard input responsive while the game is paused or slowed.
-			this._keyboardValue -= 1000f * Time.unscaledDeltaTime;
+			this._keyboardValue -= Sensitivity * Time.unscaledDeltaTime;
 		}
 		if (positiveHeld && !negativeHeld)
 		{
-			this._keyboardValue += 1000f * Time.unscaledDeltaTime;
+			this._keyboardValue += Sensitivity * Time.unscaledDeltaTime;
 		}
 		// Both keys or neither held: return toward zero at the same rate without overshooting.
 		if (!(positiveHeld ^ negativeHeld))
 		{
-			float d = 1000f * Time.unscaledDeltaTime;
+			float d = Gravity * Time.unscaledDeltaTime;
 			if (Mathf.Abs(this._keyboardValue) > d)
 			{
 				this._keyboardValue -= Mathf.Sign(this._keyboardValue) * d;
