@@ -38,9 +38,9 @@ public class GameData : ISavable
 		{
 			// New stage sets from an upgrade start unlocked, while other new arrays start false or
 			// zero.
-			int num = this._unlockedStageSet.Length;
+			int oldLength = this._unlockedStageSet.Length;
 			Array.Resize<bool>(ref this._unlockedStageSet, 8);
-			for (int i = num; i < 8; i++)
+			for (int i = oldLength; i < 8; i++)
 			{
 				this._unlockedStageSet[i] = true;
 			}
