@@ -9,70 +9,70 @@ public class GameData : ISavable
 {
 	public void UpdateData()
 	{
-		if (this._arcadeRunData.Length < 8)
+		if (this._arcadeRunData.Length < GameController.DIFFICULTY_COUNT)
 		{
-			Array.Resize<DefaultRunData>(ref this._arcadeRunData, 8);
+			Array.Resize<DefaultRunData>(ref this._arcadeRunData, GameController.DIFFICULTY_COUNT);
 		}
-		if (this._timedRunData.Length < 8)
+		if (this._timedRunData.Length < GameController.DIFFICULTY_COUNT)
 		{
-			Array.Resize<TimedRunData>(ref this._timedRunData, 8);
+			Array.Resize<TimedRunData>(ref this._timedRunData, GameController.DIFFICULTY_COUNT);
 		}
-		if (this._blitzRunData.Length < 8)
+		if (this._blitzRunData.Length < GameController.DIFFICULTY_COUNT)
 		{
-			Array.Resize<DefaultRunData>(ref this._blitzRunData, 8);
+			Array.Resize<DefaultRunData>(ref this._blitzRunData, GameController.DIFFICULTY_COUNT);
 		}
 		// Versus data is 8 by 2; only the first dimension is checked before resizing.
-		if (this._versusRunData.GetLength(0) < 8)
+		if (this._versusRunData.GetLength(0) < GameController.DIFFICULTY_COUNT)
 		{
-			this._versusRunData = ArrayExtensions.ResizeArray<VersusRunData>(this._versusRunData, 8, 2);
+			this._versusRunData = ArrayExtensions.ResizeArray<VersusRunData>(this._versusRunData, GameController.DIFFICULTY_COUNT, GameController.MAX_PLAYER_COUNT);
 		}
-		if (this._flipRunData.Length < 8)
+		if (this._flipRunData.Length < GameController.DIFFICULTY_COUNT)
 		{
-			Array.Resize<DefaultRunData>(ref this._flipRunData, 8);
+			Array.Resize<DefaultRunData>(ref this._flipRunData, GameController.DIFFICULTY_COUNT);
 		}
-		if (this._clearedStageSet.Length < 8)
+		if (this._clearedStageSet.Length < GameController.DIFFICULTY_COUNT)
 		{
-			Array.Resize<bool>(ref this._clearedStageSet, 8);
+			Array.Resize<bool>(ref this._clearedStageSet, GameController.DIFFICULTY_COUNT);
 		}
-		if (this._unlockedStageSet.Length < 8)
+		if (this._unlockedStageSet.Length < GameController.DIFFICULTY_COUNT)
 		{
 			// New stage sets from an upgrade start unlocked, while other new arrays start false or
 			// zero.
 			int oldLength = this._unlockedStageSet.Length;
-			Array.Resize<bool>(ref this._unlockedStageSet, 8);
-			for (int i = oldLength; i < 8; i++)
+			Array.Resize<bool>(ref this._unlockedStageSet, GameController.DIFFICULTY_COUNT);
+			for (int i = oldLength; i < GameController.DIFFICULTY_COUNT; i++)
 			{
 				this._unlockedStageSet[i] = true;
 			}
 		}
-		if (this._unlockedStageCount.Length < 8)
+		if (this._unlockedStageCount.Length < GameController.DIFFICULTY_COUNT)
 		{
-			Array.Resize<int>(ref this._unlockedStageCount, 8);
+			Array.Resize<int>(ref this._unlockedStageCount, GameController.DIFFICULTY_COUNT);
 		}
 		// Per-stage arrays are indexed by a global stage number below 180.
-		if (this._stageMedals.Length < 180)
+		if (this._stageMedals.Length < GameController.STAGE_COUNT)
 		{
-			Array.Resize<Medal>(ref this._stageMedals, 180);
+			Array.Resize<Medal>(ref this._stageMedals, GameController.STAGE_COUNT);
 		}
-		if (this._stageTimes.Length < 180)
+		if (this._stageTimes.Length < GameController.STAGE_COUNT)
 		{
-			Array.Resize<float>(ref this._stageTimes, 180);
+			Array.Resize<float>(ref this._stageTimes, GameController.STAGE_COUNT);
 		}
 	}
 
-	public DefaultRunData[] _arcadeRunData = new DefaultRunData[8];
+	public DefaultRunData[] _arcadeRunData = new DefaultRunData[GameController.DIFFICULTY_COUNT];
 
-	public TimedRunData[] _timedRunData = new TimedRunData[8];
+	public TimedRunData[] _timedRunData = new TimedRunData[GameController.DIFFICULTY_COUNT];
 
-	public DefaultRunData[] _blitzRunData = new DefaultRunData[8];
+	public DefaultRunData[] _blitzRunData = new DefaultRunData[GameController.DIFFICULTY_COUNT];
 
-	public VersusRunData[,] _versusRunData = new VersusRunData[8, 2];
+	public VersusRunData[,] _versusRunData = new VersusRunData[GameController.DIFFICULTY_COUNT, GameController.MAX_PLAYER_COUNT];
 
 	public ShuffleRunData _shuffleRunData;
 
-	public DefaultRunData[] _flipRunData = new DefaultRunData[8];
+	public DefaultRunData[] _flipRunData = new DefaultRunData[GameController.DIFFICULTY_COUNT];
 
-	public bool[] _clearedStageSet = new bool[8];
+	public bool[] _clearedStageSet = new bool[GameController.DIFFICULTY_COUNT];
 
 	/// <summary>
 	/// Sets 2 and 3 start locked; all others are open.
@@ -89,11 +89,11 @@ public class GameData : ISavable
 		true
 	};
 
-	public int[] _unlockedStageCount = new int[8];
+	public int[] _unlockedStageCount = new int[GameController.DIFFICULTY_COUNT];
 
-	public Medal[] _stageMedals = new Medal[180];
+	public Medal[] _stageMedals = new Medal[GameController.STAGE_COUNT];
 
-	public float[] _stageTimes = new float[180];
+	public float[] _stageTimes = new float[GameController.STAGE_COUNT];
 
 	public bool _showSkipMessage = true;
 
