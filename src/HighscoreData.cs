@@ -8,16 +8,16 @@ using System;
 [Serializable]
 public class HighscoreData : ISavable {
     // Stage Runs
-    public List<DefaultRunData>[] _arcadeHighscores = new List<DefaultRunData>[8];
-    public List<TimedRunData>[] _timedHighscores = new List<TimedRunData>[8];
+    public List<DefaultRunData>[] _arcadeHighscores = new List<DefaultRunData>[GameController.DIFFICULTY_COUNT];
+    public List<TimedRunData>[] _timedHighscores = new List<TimedRunData>[GameController.DIFFICULTY_COUNT];
     public List<ShuffleRunData> _shuffleHighscores = new List<ShuffleRunData>();
 
     // Extra Runs
-    public List<DefaultRunData>[] _blitzHighscores = new List<DefaultRunData>[8];
-    public List<DefaultRunData>[] _flipHighscores = new List<DefaultRunData>[8];
+    public List<DefaultRunData>[] _blitzHighscores = new List<DefaultRunData>[GameController.DIFFICULTY_COUNT];
+    public List<DefaultRunData>[] _flipHighscores = new List<DefaultRunData>[GameController.DIFFICULTY_COUNT];
 
     public HighscoreData() {
-        for (int i = 0; i < 8; i++) {
+        for (int i = 0; i < GameController.DIFFICULTY_COUNT; i++) {
             _arcadeHighscores[i] = new List<DefaultRunData>();
             _timedHighscores[i] = new List<TimedRunData>();
             _blitzHighscores[i] = new List<DefaultRunData>();
@@ -32,10 +32,10 @@ public class HighscoreData : ISavable {
     /// </summary>
     public void UpdateData() {
         // Update arrays
-        if (_arcadeHighscores.Length < 8) Array.Resize(ref _arcadeHighscores, 8);
-        if (_timedHighscores.Length < 8) Array.Resize(ref _timedHighscores, 8);
-        if (_blitzHighscores.Length < 8) Array.Resize(ref _blitzHighscores, 8);
-        if (_flipHighscores.Length < 8) Array.Resize(ref _flipHighscores, 8);
+        if (_arcadeHighscores.Length < GameController.DIFFICULTY_COUNT) Array.Resize(ref _arcadeHighscores, GameController.DIFFICULTY_COUNT);
+        if (_timedHighscores.Length < GameController.DIFFICULTY_COUNT) Array.Resize(ref _timedHighscores, GameController.DIFFICULTY_COUNT);
+        if (_blitzHighscores.Length < GameController.DIFFICULTY_COUNT) Array.Resize(ref _blitzHighscores, GameController.DIFFICULTY_COUNT);
+        if (_flipHighscores.Length < GameController.DIFFICULTY_COUNT) Array.Resize(ref _flipHighscores, GameController.DIFFICULTY_COUNT);
 
         // Stage Runs
         for (int i = 0; i < _arcadeHighscores.Length; i++) {
