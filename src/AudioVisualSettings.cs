@@ -45,7 +45,7 @@ public class AudioVisualSettings : ISavable
 		// 150 or more means uncapped; -1 lets Unity run unthrottled.
 		Application.targetFrameRate = ((this._fps >= 150) ? -1 : this._fps);
 		// Volume 0..10 maps to 0..1/3. Example: 10 gives about 0.333, 5 gives about 0.167.
-		AudioListener.volume = (float)this._audioVolume / 10f * 0.33333334f;
+		AudioListener.volume = this._audioVolume / 10f * 0.33333334f;
 		// Only motion blur follows the setting; the other effects are always on in both profiles.
 		GameController._controller._combinedPpProfile.motionBlur.enabled = this._motionBlur;
 		GameController._controller._combinedPpProfile.ambientOcclusion.enabled = true;
