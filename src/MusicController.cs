@@ -31,8 +31,8 @@ public class MusicController : MonoBehaviour
 	{
 		// Eases toward the target at roughly 10 per second on unscaled time, so fades continue
 		// while paused.
-		float a = Mathf.Lerp(this._audioSource.volume, this._targetVolume, 10f * Time.unscaledDeltaTime);
-		this._audioSource.volume = ((!this._enabled) ? 0f : a);
+		float volume = Mathf.Lerp(this._audioSource.volume, this._targetVolume, 10f * Time.unscaledDeltaTime);
+		this._audioSource.volume = ((!this._enabled) ? 0f : volume);
 	}
 
 	public static AudioSource GetAudioSource()
