@@ -31,9 +31,9 @@ public class Init : MonoBehaviour {
 		coreBundles.Add("ui/keyboard_icons");
 		coreBundles.Add("ui/xbox_icons");
 		coreBundles.Add("ui/ps_icons");
-		foreach (string item in coreBundles) {
+		foreach (string bundleName in coreBundles) {
 			// Starts loading every core bundle before the DLC, and waits for none of them here.
-			AssetBundleHelper._helper.LoadBundle(item, false);
+			AssetBundleHelper._helper.LoadBundle(bundleName, false);
 		}
 
 		// DLC packs share world bundles such as beach, so a dependency can be named by more than
@@ -55,8 +55,8 @@ public class Init : MonoBehaviour {
 
 		// The game quits if any core bundle failed to load, since the helper prefabs below come
 		// from these bundles.
-		foreach (string item in coreBundles) {
-			if (!AssetBundleHelper._helper.IsBundleLoaded(item)) {
+		foreach (string bundleName in coreBundles) {
+			if (!AssetBundleHelper._helper.IsBundleLoaded(bundleName)) {
 				Application.Quit();
 				yield break;
 			}
