@@ -142,8 +142,8 @@ public class FadeController : MonoBehaviour
 
     public void SetLoadingText()
     {
-        var temp = _loadingText.gameObject.AddComponent<SetLocalizedText>();
-        temp._text = "<loc>loading</loc>";
+        var localizedText = _loadingText.gameObject.AddComponent<SetLocalizedText>();
+        localizedText._text = "<loc>loading</loc>";
     }
 
     /// <summary>
