@@ -75,8 +75,8 @@ public class GameController : MonoBehaviour {
 		Application.targetFrameRate = 60;
 
 		// setup backup objects which are needed in every scene (ingame settings menu, input controller)
-		foreach (GameObject obj in _importantObjects) {
-			Instantiate(obj);
+		foreach (GameObject importantObject in _importantObjects) {
+			Instantiate(importantObject);
 		}
 
 		_canJump = false;
