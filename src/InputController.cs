@@ -170,9 +170,9 @@ public class InputController : MonoBehaviour
 
         // Raw values are doubled before clamping, so half deflection already gives full input; 0.5
         // becomes 1.
-        int count = 2;
-        float x = Mathf.Clamp(GetAxisValue(InputAxisType.X, playerIndex) * count, -1f, 1f);
-        float y = Mathf.Clamp(GetAxisValue(InputAxisType.Y, playerIndex) * count, -1f, 1f);
+        int multiplier = 2;
+        float x = Mathf.Clamp(GetAxisValue(InputAxisType.X, playerIndex) * multiplier, -1f, 1f);
+        float y = Mathf.Clamp(GetAxisValue(InputAxisType.Y, playerIndex) * multiplier, -1f, 1f);
 
         // Tilt is added after doubling and the sum is clamped again, so tilt can push a partial
         // stick to full.
@@ -197,19 +197,19 @@ public class InputController : MonoBehaviour
             return _controller._overrideInput.Value;
         }
 
-        int count = 2;
+        int multiplier = 2;
         float x = 0f;
         float y = 0f;
 
         if (keyboardPlayer != null)
         {
-            x += GetKeyboardAxisValue(InputAxisType.X, keyboardPlayer.Value) * count;
-            y += GetKeyboardAxisValue(InputAxisType.Y, keyboardPlayer.Value) * count;
+            x += GetKeyboardAxisValue(InputAxisType.X, keyboardPlayer.Value) * multiplier;
+            y += GetKeyboardAxisValue(InputAxisType.Y, keyboardPlayer.Value) * multiplier;
         }
         if (gamepadPlayer != null)
         {
-            x += GetGamepadAxisValue(InputAxisType.X, gamepadPlayer.Value) * count;
-            y += GetGamepadAxisValue(InputAxisType.Y, gamepadPlayer.Value) * count;
+            x += GetGamepadAxisValue(InputAxisType.X, gamepadPlayer.Value) * multiplier;
+            y += GetGamepadAxisValue(InputAxisType.Y, gamepadPlayer.Value) * multiplier;
         }
 
         return MapAxisValues(new Vector2(Mathf.Clamp(x, -1f, 1f), Mathf.Clamp(y, -1f, 1f)));
