@@ -48,7 +48,7 @@ public class InputController : MonoBehaviour
         // PlayerIndex is offset by one from Rewired ids, so Rewired player 0 is PlayerIndex.One
         // and player 1 is PlayerIndex.Two.
         _inputPlayers = new Dictionary<PlayerIndex, Rewired.Player>();
-        for (int i = 0; i < 2; ++i)
+        for (int i = 0; i < GameController.MAX_PLAYER_COUNT; ++i)
         {
             PlayerIndex index = (PlayerIndex)(i + 1);
             _inputPlayers[index] = ReInput.players.GetPlayer(i);
@@ -86,7 +86,7 @@ public class InputController : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        for (int i = 0; i < 2; ++i)
+        for (int i = 0; i < GameController.MAX_PLAYER_COUNT; ++i)
         {
             PlayerIndex playerIndex = (PlayerIndex)(i + 1);
 
@@ -493,7 +493,7 @@ public class InputController : MonoBehaviour
     {
         // Only Rewired players 0 and 1 are reported; the raw Rewired id is passed, not a
         // PlayerIndex.
-        if (args.player.id < 2)
+        if (args.player.id < GameController.MAX_PLAYER_COUNT)
         {
             OnPlayerConnected?.Invoke(args.player.id);
         }
@@ -501,7 +501,7 @@ public class InputController : MonoBehaviour
 
     private void OnControllerRemoved(ControllerAssignmentChangedEventArgs args)
     {
-        if (args.player.id < 2)
+        if (args.player.id < GameController.MAX_PLAYER_COUNT)
         {
             OnPlayerDisconnected?.Invoke(args.player.id);
         }
