@@ -121,11 +121,11 @@ public class AssetBundleHelper : MonoBehaviour
                 // "dlc/x" reads "x_version.json".
                 var versionPath = $"Assets/_DLC/_Data/Version/{Path.GetFileName(bundleName)}_version.json"; 
                 var versionAsset = assetBundle.LoadAsset<TextAsset>(versionPath);
-                var minimumVersion = JsonConvert.DeserializeObject<DLCVersion>(versionAsset.text);
+                var dlcVersion = JsonConvert.DeserializeObject<DLCVersion>(versionAsset.text);
                 
                 // Game version must be at least the add-on's minimum; a lower version unloads it
                 // and reports UpdateRequired.
-                if (VersionHelper.CompareVersion(Application.version,minimumVersion._minimumGameVersion) >= 0)
+                if (VersionHelper.CompareVersion(Application.version,dlcVersion._minimumGameVersion) >= 0)
                 {
                     _assetBundles[bundleName] = assetBundle;
                     _currentlyLoadingBundles.Remove(bundleName);
