@@ -46,10 +46,10 @@ public class CraterBrush : MonoBehaviour
 			return;
 		}
 		Gizmos.color = Color.blue;
-		float num = this.brushSize / 4f;
-		Gizmos.DrawLine(this.brushPosition + new Vector3(-num, 0f, 0f), this.brushPosition + new Vector3(num, 0f, 0f));
-		Gizmos.DrawLine(this.brushPosition + new Vector3(0f, -num, 0f), this.brushPosition + new Vector3(0f, num, 0f));
-		Gizmos.DrawLine(this.brushPosition + new Vector3(0f, 0f, -num), this.brushPosition + new Vector3(0f, 0f, num));
+		float armLength = this.brushSize / 4f;
+		Gizmos.DrawLine(this.brushPosition + new Vector3(-armLength, 0f, 0f), this.brushPosition + new Vector3(armLength, 0f, 0f));
+		Gizmos.DrawLine(this.brushPosition + new Vector3(0f, -armLength, 0f), this.brushPosition + new Vector3(0f, armLength, 0f));
+		Gizmos.DrawLine(this.brushPosition + new Vector3(0f, 0f, -armLength), this.brushPosition + new Vector3(0f, 0f, armLength));
 		// The square has zero height, so it shows the brush footprint flat at the brush height.
 		// The sphere's radius is half the brush width.
 		Gizmos.DrawWireCube(this.brushPosition, new Vector3(this.brushSize, 0f, this.brushSize));
@@ -63,15 +63,15 @@ public class CraterBrush : MonoBehaviour
 	/// </summary>
 	public int[] terrainCordsToBitmap(TerrainData terData, Vector3 v)
 	{
-		float num = (float)terData.heightmapResolution;
-		float num2 = (float)terData.heightmapResolution;
+		float heightmapWidth = (float)terData.heightmapResolution;
+		float heightmapHeight = (float)terData.heightmapResolution;
 		Vector3 size = terData.size;
-		int num3 = (int)Mathf.Floor(num / size.x * v.x);
-		int num4 = (int)Mathf.Floor(num2 / size.z * v.z);
+		int indexX = (int)Mathf.Floor(heightmapWidth / size.x * v.x);
+		int indexZ = (int)Mathf.Floor(heightmapHeight / size.z * v.z);
 		return new int[]
 		{
-			num4,
-			num3
+			indexZ,
+			indexX
 		};
 	}
 
@@ -81,15 +81,15 @@ public class CraterBrush : MonoBehaviour
 	/// </summary>
 	public float[] bitmapCordsToTerrain(TerrainData terData, int x, int y)
 	{
-		int heightmapResolution = terData.heightmapResolution;
-		int heightmapResolution2 = terData.heightmapResolution;
+		int heightmapHeight = terData.heightmapResolution;
+		int heightmapWidth = terData.heightmapResolution;
 		Vector3 size = terData.size;
-		float num = (float)x * (size.x / (float)heightmapResolution2);
-		float num2 = (float)y * (size.z / (float)heightmapResolution);
+		float terrainX = (float)x * (size.x / (float)heightmapWidth);
+		float terrainZ = (float)y * (size.z / (float)heightmapHeight);
 		return new float[]
 		{
-			num2,
-			num
+			terrainZ,
+			terrainX
 		};
 	}
 
@@ -113,12 +113,12 @@ public class CraterBrush : MonoBehaviour
 			return;
 		}
 		TerrainData terrainData = terrain.terrainData;
-		int heightmapResolution = terrainData.heightmapResolution;
-		int heightmapResolution2 = terrainData.heightmapResolution;
-		float[,] heights = terrainData.GetHeights(0, 0, heightmapResolution, heightmapResolution2);
-		for (int i = 0; i < heightmapResolution; i++)
+		int heightmapWidth = terrainData.heightmapResolution;
+		int heightmapHeight = terrainData.heightmapResolution;
+		float[,] heights = terrainData.GetHeights(0, 0, heightmapWidth, heightmapHeight);
+		for (int i = 0; i < heightmapWidth; i++)
 		{
-			for (int j = 0; j < heightmapResolution2; j++)
+			for (int j = 0; j < heightmapHeight; j++)
 			{
 				// Heights are normalized to terrain height, so elevate_by 50 adds 0.5 of the full
 				// terrain height to every sample.
@@ -137,10 +137,10 @@ public class CraterBrush : MonoBehaviour
 			return;
 		}
 		TerrainData terrainData = terrain.terrainData;
-		int heightmapResolution = terrainData.heightmapResolution;
-		int heightmapResolution2 = terrainData.heightmapResolution;
-		int num_x = heightmapResolution;
-		float[,] heights = terrainData.GetHeights(0, 0, heightmapResolution, heightmapResolution2);
+		int heightmapWidth = terrainData.heightmapResolution;
+		int heightmapHeight = terrainData.heightmapResolution;
+		int num_x = heightmapWidth;
+		float[,] heights = terrainData.GetHeights(0, 0, heightmapWidth, heightmapHeight);
 		int k = 0;
 		while (k < num_craters)
 		{
@@ -150,17 +150,17 @@ public class CraterBrush : MonoBehaviour
 				(int)(UnityEngine.Random.value * (float)num_x)
 			};
 			float opacity = UnityEngine.Random.value;
-			double num2 = 10.0;
+			double sizeFalloff = 10.0;
 			// r in [0,1) gives 0.15 / ((r + 0.1)^3 * 1000). r = 0 gives 0.15 and r near 1 gives
 			// about 0.00011, so small craters are far more common. With resolution 513 and r = 0,
 			// the size is 3 + 77 = 80 samples.
-			double num3 = 0.15 / (Math.Pow((double)UnityEngine.Random.value + 1.0 / num2, 3.0) * Math.Pow(num2, 3.0));
-			int num4 = (int)(3.0 + num3 * (double)num_x);
+			double relativeSize = 0.15 / (Math.Pow((double)UnityEngine.Random.value + 1.0 / sizeFalloff, 3.0) * Math.Pow(sizeFalloff, 3.0));
+			int craterSize = (int)(3.0 + relativeSize * (double)num_x);
 			// Craters at or above max_crater_size are skipped, but they still count toward
 			// num_craters and the progress.
-			if ((float)num4 < this.max_crater_size)
+			if ((float)craterSize < this.max_crater_size)
 			{
-				this.makeCraterOnHeightField(heights, pv, num4 * 2, num4 * 2, opacity, num_x, terrainData);
+				this.makeCraterOnHeightField(heights, pv, craterSize * 2, craterSize * 2, opacity, num_x, terrainData);
 				terrainData.SetHeights(0, 0, heights);
 			}
 			k++;
@@ -185,9 +185,9 @@ public class CraterBrush : MonoBehaviour
 		try
 		{
 			TerrainData terrainData = terrain.terrainData;
-			int heightmapResolution = terrainData.heightmapResolution;
-			int heightmapResolution2 = terrainData.heightmapResolution;
-			int num_x = heightmapResolution;
+			int heightmapWidth = terrainData.heightmapResolution;
+			int heightmapHeight = terrainData.heightmapResolution;
+			int num_x = heightmapWidth;
 			Vector3 size = terrainData.size;
 			Vector3 localScale = base.transform.localScale;
 			// Scale is reset for the transform so the brush point comes back in unscaled local
@@ -197,18 +197,18 @@ public class CraterBrush : MonoBehaviour
 			base.transform.localScale = localScale;
 			// Brush width converted from terrain units to heightmap samples. Example: resolution
 			// 513, size 1000 and brush 50 gives 25 samples.
-			int a = (int)Mathf.Floor((float)heightmapResolution / size.x * this.brushSize);
-			int a2 = (int)Mathf.Floor((float)heightmapResolution2 / size.z * this.brushSize);
+			int brushSamplesX = (int)Mathf.Floor((float)heightmapWidth / size.x * this.brushSize);
+			int brushSamplesZ = (int)Mathf.Floor((float)heightmapHeight / size.z * this.brushSize);
 			int[] pv = this.terrainCordsToBitmap(terrainData, v);
-			float[,] heights = terrainData.GetHeights(0, 0, heightmapResolution, heightmapResolution2);
-			this.makeCraterOnHeightField(heights, pv, a, a2, this.brushOpacity, num_x, terrainData);
+			float[,] heights = terrainData.GetHeights(0, 0, heightmapWidth, heightmapHeight);
+			this.makeCraterOnHeightField(heights, pv, brushSamplesX, brushSamplesZ, this.brushOpacity, num_x, terrainData);
 			terrainData.SetHeights(0, 0, heights);
 		}
-		catch (Exception message)
+		catch (Exception ex)
 		{
 			// The error is logged and not rethrown. Heights are written only if the whole crater
 			// step succeeded.
-			Debug.LogError("A brush error occurred: " + message);
+			Debug.LogError("A brush error occurred: " + ex);
 		}
 	}
 
@@ -219,53 +219,52 @@ public class CraterBrush : MonoBehaviour
 	/// </summary>
 	private void makeCraterOnHeightField(float[,] heightMapAll, int[] pv, int Sx, int Sz, float opacity, int meshsize, TerrainData ter)
 	{
-		int num = pv[0] - Sx / 2;
-		int num2 = pv[1] - Sz / 2;
-		float[,] array = new float[Sx, Sz];
+		int startX = pv[0] - Sx / 2;
+		int startZ = pv[1] - Sz / 2;
+		float[,] window = new float[Sx, Sz];
 		for (int i = 0; i < Sx; i++)
 		{
 			for (int j = 0; j < Sz; j++)
 			{
-				if (num + i >= 0 && num2 + j >= 0 && num + i < meshsize && num2 + j < meshsize)
+				if (startX + i >= 0 && startZ + j >= 0 && startX + i < meshsize && startZ + j < meshsize)
 				{
-					array[i, j] = heightMapAll[num + i, num2 + j];
+					window[i, j] = heightMapAll[startX + i, startZ + j];
 				}
 				else
 				{
-					array[i, j] = 0f;
+					window[i, j] = 0f;
 				}
 			}
 		}
 		// Only Sx sets the crater extent, covering Sx/2 samples either side of the centre; the
 		// window's Sz clips it along the second index.
-		this.doPerfectCrater(array, heightMapAll, Sx, Sz, meshsize, pv[0], pv[1]);
+		this.doPerfectCrater(window, heightMapAll, Sx, Sz, meshsize, pv[0], pv[1]);
 		for (int k = 0; k < Sx; k++)
 		{
 			for (int l = 0; l < Sz; l++)
 			{
-				float num3 = array[k, l];
-				float num4;
-				if (num + k >= 0 && num2 + l >= 0 && num + k < meshsize && num2 + l < meshsize)
+				float craterHeight = window[k, l];
+				float originalHeight;
+				if (startX + k >= 0 && startZ + l >= 0 && startX + k < meshsize && startZ + l < meshsize)
 				{
-					num4 = heightMapAll[num + k, num2 + l];
+					originalHeight = heightMapAll[startX + k, startZ + l];
 				}
 				else
 				{
-					num4 = 0f;
+					originalHeight = 0f;
 				}
-				float num5 = opacity;
 				// Opacity 1 keeps the full crater, and opacity 0 leaves the original height.
-				float num6 = num3 * num5 + num4 * (1f - num5);
-				array[k, l] = num6;
+				float blendedHeight = craterHeight * opacity + originalHeight * (1f - opacity);
+				window[k, l] = blendedHeight;
 			}
 		}
 		for (int m = 0; m < Sx; m++)
 		{
 			for (int n = 0; n < Sz; n++)
 			{
-				if (num + m >= 0 && num2 + n >= 0 && num + m < meshsize && num2 + n < meshsize)
+				if (startX + m >= 0 && startZ + n >= 0 && startX + m < meshsize && startZ + n < meshsize)
 				{
-					heightMapAll[num + m, num2 + n] = array[m, n];
+					heightMapAll[startX + m, startZ + n] = window[m, n];
 				}
 			}
 		}
@@ -273,90 +272,90 @@ public class CraterBrush : MonoBehaviour
 
 	private void doPerfectCrater(float[,] heightMap, float[,] heightMapAll, int Sx, int Sz, int meshsize, int Px, int Py)
 	{
-		int num = Sx / 2;
-		int numZ = Sz / 2;
-		for (int i = -num; i < num; i++)
+		int radius = Sx / 2;
+		int halfZ = Sz / 2;
+		for (int i = -radius; i < radius; i++)
 		{
-			for (int j = -num; j < num; j++)
+			for (int j = -radius; j < radius; j++)
 			{
-				double num2 = 0.0;
+				double heightOffset = 0.0;
 				// Takes four sub-samples at ±0.5 offsets around each cell, averaged by the
 				// division by 4 below, to smooth the rim.
-				for (double num3 = -0.5; num3 < 1.0; num3 += 1.0)
+				for (double dx = -0.5; dx < 1.0; dx += 1.0)
 				{
-					double num4 = -0.5;
-					while (num4 < 1.0)
+					double dy = -0.5;
+					while (dy < 1.0)
 					{
-						double num5 = (double)i + num3;
-						double num6 = (double)j + num4;
+						double x = (double)i + dx;
+						double y = (double)j + dy;
 						// Squared distance divided by squared radius, so values up to 1 lie inside
 						// the crater circle.
-						double num7 = (num5 * num5 + num6 * num6) / (double)num / (double)num;
-						if (num7 <= 1.0)
+						double adjRad = (x * x + y * y) / (double)radius / (double)radius;
+						if (adjRad <= 1.0)
 						{
-							double num8 = 1.0;
-							double num9 = 1.0 - num8;
+							double craterWeight = 1.0;
+							double squareWeight = 1.0 - craterWeight;
 							// Depth scales with the radius in samples, so larger craters are
 							// deeper.
-							num2 += (double)num * 0.03 * (this.craterShape(num7) * num8 + this.squareShape(num7) * num9);
+							heightOffset += (double)radius * 0.03 * (this.craterShape(adjRad) * craterWeight + this.squareShape(adjRad) * squareWeight);
 						}
-						num4 += 1.0;
+						dy += 1.0;
 					}
 				}
-				num2 /= 4.0;
-				int num10 = Px + i;
-				int num11 = Py + j;
-				if (num10 >= 0 && num10 < meshsize && num11 >= 0 && num11 < meshsize && j + numZ >= 0 && j + numZ < Sz)
+				heightOffset /= 4.0;
+				int mapX = Px + i;
+				int mapY = Py + j;
+				if (mapX >= 0 && mapX < meshsize && mapY >= 0 && mapY < meshsize && j + halfZ >= 0 && j + halfZ < Sz)
 				{
-					heightMap[i + num, j + numZ] = (float)num2 + heightMap[i + num, j + numZ];
+					heightMap[i + radius, j + halfZ] = (float)heightOffset + heightMap[i + radius, j + halfZ];
 				}
 			}
 		}
 	}
 
 	/// <summary>
-	/// adjRad is the squared normalized radius. Inside sin(num) it is a spherical bowl, and outside
-	/// it is a Gaussian rim falloff. At r = sin(num), sqrt(1 - adjRad) equals cos(num), so both
-	/// branches meet at num4 and the profile stays continuous.
+	/// adjRad is the squared normalized radius. Inside sin(rimAngle) it is a spherical bowl, and
+	/// outside it is a Gaussian rim falloff. At r = sin(rimAngle), sqrt(1 - adjRad) equals
+	/// cos(rimAngle), so both branches meet at rimHeight and the profile stays continuous.
 	/// </summary>
 	private double craterShape(double adjRad)
 	{
-		double num = 0.6152285613280012;
-		double num2 = 0.85;
-		double num3 = Math.Sin(num);
-		double num4 = num2 - Math.Cos(num);
-		double num5 = 50.0;
-		double num6 = Math.Sqrt(Math.Abs(adjRad));
-		double num7;
-		if (num6 > num3)
+		double rimAngle = 0.6152285613280012;
+		double centerHeight = 0.85;
+		double rimRadius = Math.Sin(rimAngle);
+		double rimHeight = centerHeight - Math.Cos(rimAngle);
+		double rimFalloff = 50.0;
+		double radius = Math.Sqrt(Math.Abs(adjRad));
+		double shape;
+		if (radius > rimRadius)
 		{
-			num7 = num4 * Math.Exp(-num5 * (num6 - num3) * (num6 - num3));
+			shape = rimHeight * Math.Exp(-rimFalloff * (radius - rimRadius) * (radius - rimRadius));
 		}
 		else
 		{
-			num7 = num2 - Math.Sqrt(1.0 - adjRad);
+			shape = centerHeight - Math.Sqrt(1.0 - adjRad);
 		}
-		return (double)this.depth_multiplier * num7;
+		return (double)this.depth_multiplier * shape;
 	}
 
 	private double squareShape(double adjRad)
 	{
-		double num = 0.6152285613280012;
-		double num2 = 0.85;
-		double num3 = Math.Sin(num);
-		double num4 = 0.16666666666666666;
-		double num5 = -num4;
-		double num6 = Math.Sqrt(Math.Abs(adjRad));
-		double num7;
-		if (num6 > num3)
+		double rimAngle = 0.6152285613280012;
+		double floorDepth = 0.85;
+		double rimRadius = Math.Sin(rimAngle);
+		double slope = 0.16666666666666666;
+		double offset = -slope;
+		double radius = Math.Sqrt(Math.Abs(adjRad));
+		double shape;
+		if (radius > rimRadius)
 		{
-			num7 = num4 * num6 + num5;
+			shape = slope * radius + offset;
 		}
 		else
 		{
-			num7 = -num2;
+			shape = -floorDepth;
 		}
-		return (double)this.depth_multiplier * num7;
+		return (double)this.depth_multiplier * shape;
 	}
 
 	/// <summary>
