@@ -63,8 +63,8 @@ public class CraterBrush : MonoBehaviour
 	/// </summary>
 	public int[] terrainCordsToBitmap(TerrainData terData, Vector3 v)
 	{
-		float heightmapWidth = (float)terData.heightmapResolution;
-		float heightmapHeight = (float)terData.heightmapResolution;
+		float heightmapWidth = terData.heightmapResolution;
+		float heightmapHeight = terData.heightmapResolution;
 		Vector3 size = terData.size;
 		int indexX = (int)Mathf.Floor(heightmapWidth / size.x * v.x);
 		int indexZ = (int)Mathf.Floor(heightmapHeight / size.z * v.z);
@@ -84,8 +84,8 @@ public class CraterBrush : MonoBehaviour
 		int heightmapHeight = terData.heightmapResolution;
 		int heightmapWidth = terData.heightmapResolution;
 		Vector3 size = terData.size;
-		float terrainX = (float)x * (size.x / (float)heightmapWidth);
-		float terrainZ = (float)y * (size.z / (float)heightmapHeight);
+		float terrainX = x * (size.x / heightmapWidth);
+		float terrainZ = y * (size.z / heightmapHeight);
 		return new float[]
 		{
 			terrainZ,
@@ -146,19 +146,19 @@ public class CraterBrush : MonoBehaviour
 		{
 			int[] pv = new int[]
 			{
-				(int)(UnityEngine.Random.value * (float)num_x),
-				(int)(UnityEngine.Random.value * (float)num_x)
+				(int)(UnityEngine.Random.value * num_x),
+				(int)(UnityEngine.Random.value * num_x)
 			};
 			float opacity = UnityEngine.Random.value;
 			double sizeFalloff = 10.0;
 			// r in [0,1) gives 0.15 / ((r + 0.1)^3 * 1000). r = 0 gives 0.15 and r near 1 gives
 			// about 0.00011, so small craters are far more common. With resolution 513 and r = 0,
 			// the size is 3 + 77 = 80 samples.
-			double relativeSize = 0.15 / (Math.Pow((double)UnityEngine.Random.value + 1.0 / sizeFalloff, 3.0) * Math.Pow(sizeFalloff, 3.0));
-			int craterSize = (int)(3.0 + relativeSize * (double)num_x);
+			double relativeSize = 0.15 / (Math.Pow(UnityEngine.Random.value + 1.0 / sizeFalloff, 3.0) * Math.Pow(sizeFalloff, 3.0));
+			int craterSize = (int)(3.0 + relativeSize * num_x);
 			// Craters at or above max_crater_size are skipped, but they still count toward
 			// num_craters and the progress.
-			if ((float)craterSize < this.max_crater_size)
+			if (craterSize < this.max_crater_size)
 			{
 				this.makeCraterOnHeightField(heights, pv, craterSize * 2, craterSize * 2, opacity, num_x, terrainData);
 				terrainData.SetHeights(0, 0, heights);
@@ -171,7 +171,7 @@ public class CraterBrush : MonoBehaviour
 				k,
 				" of ",
 				num_craters
-			}), (float)k / (float)num_craters);
+			}), (float)k / num_craters);
 		}
 	}
 
@@ -197,8 +197,8 @@ public class CraterBrush : MonoBehaviour
 			base.transform.localScale = localScale;
 			// Brush width converted from terrain units to heightmap samples. Example: resolution
 			// 513, size 1000 and brush 50 gives 25 samples.
-			int brushSamplesX = (int)Mathf.Floor((float)heightmapWidth / size.x * this.brushSize);
-			int brushSamplesZ = (int)Mathf.Floor((float)heightmapHeight / size.z * this.brushSize);
+			int brushSamplesX = (int)Mathf.Floor(heightmapWidth / size.x * this.brushSize);
+			int brushSamplesZ = (int)Mathf.Floor(heightmapHeight / size.z * this.brushSize);
 			int[] pv = this.terrainCordsToBitmap(terrainData, v);
 			float[,] heights = terrainData.GetHeights(0, 0, heightmapWidth, heightmapHeight);
 			this.makeCraterOnHeightField(heights, pv, brushSamplesX, brushSamplesZ, this.brushOpacity, num_x, terrainData);
@@ -286,18 +286,18 @@ public class CraterBrush : MonoBehaviour
 					double dy = -0.5;
 					while (dy < 1.0)
 					{
-						double x = (double)i + dx;
-						double y = (double)j + dy;
+						double x = i + dx;
+						double y = j + dy;
 						// Squared distance divided by squared radius, so values up to 1 lie inside
 						// the crater circle.
-						double adjRad = (x * x + y * y) / (double)radius / (double)radius;
+						double adjRad = (x * x + y * y) / radius / radius;
 						if (adjRad <= 1.0)
 						{
 							double craterWeight = 1.0;
 							double squareWeight = 1.0 - craterWeight;
 							// Depth scales with the radius in samples, so larger craters are
 							// deeper.
-							heightOffset += (double)radius * 0.03 * (this.craterShape(adjRad) * craterWeight + this.squareShape(adjRad) * squareWeight);
+							heightOffset += radius * 0.03 * (this.craterShape(adjRad) * craterWeight + this.squareShape(adjRad) * squareWeight);
 						}
 						dy += 1.0;
 					}
@@ -335,7 +335,7 @@ public class CraterBrush : MonoBehaviour
 		{
 			shape = centerHeight - Math.Sqrt(1.0 - adjRad);
 		}
-		return (double)this.depth_multiplier * shape;
+		return this.depth_multiplier * shape;
 	}
 
 	private double squareShape(double adjRad)
@@ -355,7 +355,7 @@ public class CraterBrush : MonoBehaviour
 		{
 			shape = -floorDepth;
 		}
-		return (double)this.depth_multiplier * shape;
+		return this.depth_multiplier * shape;
 	}
 
 	/// <summary>
