@@ -28,7 +28,7 @@ public class ExampleWheelController : MonoBehaviour
 		}
 		// Example: angular velocity x of -50 gives 0.5, which is then clamped to 0.25.
 		float value = (0f - m_Rigidbody.angularVelocity.x) / 100f;
-		if ((bool)motionVectorRenderer)
+		if (motionVectorRenderer)
 		{
 			// Renderer.material creates a per-renderer material copy, so other renderers sharing
 			// the material are unaffected.
