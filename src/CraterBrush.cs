@@ -139,15 +139,14 @@ public class CraterBrush : MonoBehaviour
 		TerrainData terrainData = terrain.terrainData;
 		int heightmapWidth = terrainData.heightmapResolution;
 		int heightmapHeight = terrainData.heightmapResolution;
-		int num_x = heightmapWidth;
 		float[,] heights = terrainData.GetHeights(0, 0, heightmapWidth, heightmapHeight);
 		int k = 0;
 		while (k < num_craters)
 		{
 			int[] pv = new int[]
 			{
-				(int)(UnityEngine.Random.value * num_x),
-				(int)(UnityEngine.Random.value * num_x)
+				(int)(UnityEngine.Random.value * heightmapWidth),
+				(int)(UnityEngine.Random.value * heightmapWidth)
 			};
 			float opacity = UnityEngine.Random.value;
 			double sizeFalloff = 10.0;
@@ -155,12 +154,12 @@ public class CraterBrush : MonoBehaviour
 			// about 0.00011, so small craters are far more common. With resolution 513 and r = 0,
 			// the size is 3 + 77 = 80 samples.
 			double relativeSize = 0.15 / (Math.Pow(UnityEngine.Random.value + 1.0 / sizeFalloff, 3.0) * Math.Pow(sizeFalloff, 3.0));
-			int craterSize = (int)(3.0 + relativeSize * num_x);
+			int craterSize = (int)(3.0 + relativeSize * heightmapWidth);
 			// Craters at or above max_crater_size are skipped, but they still count toward
 			// num_craters and the progress.
 			if (craterSize < this.max_crater_size)
 			{
-				this.makeCraterOnHeightField(heights, pv, craterSize * 2, craterSize * 2, opacity, num_x, terrainData);
+				this.makeCraterOnHeightField(heights, pv, craterSize * 2, craterSize * 2, opacity, heightmapWidth, terrainData);
 				terrainData.SetHeights(0, 0, heights);
 			}
 			k++;
@@ -187,7 +186,6 @@ public class CraterBrush : MonoBehaviour
 			TerrainData terrainData = terrain.terrainData;
 			int heightmapWidth = terrainData.heightmapResolution;
 			int heightmapHeight = terrainData.heightmapResolution;
-			int num_x = heightmapWidth;
 			Vector3 size = terrainData.size;
 			Vector3 localScale = base.transform.localScale;
 			// Scale is reset for the transform so the brush point comes back in unscaled local
@@ -201,7 +199,7 @@ public class CraterBrush : MonoBehaviour
 			int brushSamplesZ = (int)Mathf.Floor(heightmapHeight / size.z * this.brushSize);
 			int[] pv = this.terrainCordsToBitmap(terrainData, v);
 			float[,] heights = terrainData.GetHeights(0, 0, heightmapWidth, heightmapHeight);
-			this.makeCraterOnHeightField(heights, pv, brushSamplesX, brushSamplesZ, this.brushOpacity, num_x, terrainData);
+			this.makeCraterOnHeightField(heights, pv, brushSamplesX, brushSamplesZ, this.brushOpacity, heightmapWidth, terrainData);
 			terrainData.SetHeights(0, 0, heights);
 		}
 		catch (Exception ex)
