@@ -61,7 +61,7 @@ public class CraterBrush : MonoBehaviour
 	/// row-then-column order GetHeights uses. Example: resolution 513, size.x 1000, v.x 500 gives
 	/// floor(0.513 * 500) = 256.
 	/// </summary>
-	public int[] terrainCordsToBitmap(TerrainData terData, Vector3 v)
+	public int[] terrainCoordsToBitmap(TerrainData terData, Vector3 v)
 	{
 		float heightmapWidth = terData.heightmapResolution;
 		float heightmapHeight = terData.heightmapResolution;
@@ -79,7 +79,7 @@ public class CraterBrush : MonoBehaviour
 	/// Inverse mapping from heightmap indices to terrain units, also returned with the z-derived
 	/// value first.
 	/// </summary>
-	public float[] bitmapCordsToTerrain(TerrainData terData, int x, int y)
+	public float[] bitmapCoordsToTerrain(TerrainData terData, int x, int y)
 	{
 		int heightmapHeight = terData.heightmapResolution;
 		int heightmapWidth = terData.heightmapResolution;
@@ -197,7 +197,7 @@ public class CraterBrush : MonoBehaviour
 			// 513, size 1000 and brush 50 gives 25 samples.
 			int brushSamplesX = (int)Mathf.Floor(heightmapWidth / size.x * this.brushSize);
 			int brushSamplesZ = (int)Mathf.Floor(heightmapHeight / size.z * this.brushSize);
-			int[] pv = this.terrainCordsToBitmap(terrainData, v);
+			int[] pv = this.terrainCoordsToBitmap(terrainData, v);
 			float[,] heights = terrainData.GetHeights(0, 0, heightmapWidth, heightmapHeight);
 			this.makeCraterOnHeightField(heights, pv, brushSamplesX, brushSamplesZ, this.brushOpacity, heightmapWidth, terrainData);
 			terrainData.SetHeights(0, 0, heights);
