@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Core jobs (JOBS.md A2-A9): saves, delete, add-ons, localization, fades, settings, music and
+/// Core: saves, delete, add-ons, localization, fades, settings, music and
 /// voice, skins.
 /// </summary>
 public class CoreTests
@@ -55,7 +55,6 @@ public class CoreTests
         return gameObject.AddComponent<RectTransform>();
     }
 
-    // A2
     [Fact]
     public void SavedDataLoadsBackOnTheNextStart()
     {
@@ -116,7 +115,6 @@ public class CoreTests
         Assert.Equal(Language.English, game.GameSettings._language);
     }
 
-    // A3
     [Fact]
     public void DeleteFileMenuDeletesProgressButKeepsSettings()
     {
@@ -156,7 +154,6 @@ public class CoreTests
         Assert.Empty(Host.Errors);
     }
 
-    // A4
     [Fact]
     public void AddOnOnDiskIsLoadedAndAppended()
     {
@@ -167,7 +164,7 @@ public class CoreTests
         Assert.Equal(new[] { 8, -1, -1, -1 }, StageHelper._helper._stageSetGroups.Select(o => o == null ? -1 : o._index));
         Assert.Equal(new[] { 11, -1, -1, -1, -1, -1, -1 }, StageHelper._helper._medalSets.Select(o => o == null ? -1 : o._index));
         Assert.Equal(new[] { 0, 5 }, SkinsHelper._helper._patterns.Select(o => o._id));
-        // A5: the add-on's texts are a language's fallback.
+        // The add-on's texts are a language's fallback.
         LocalizationController._currentLocalization._dlcFallbacks = new[] {
             new Localization.DlcFallback { _bundleName = "dlc/pack1", _textAssetPath = "Assets/_DLC/_Data/Localization/English.json" }
         };
@@ -190,7 +187,6 @@ public class CoreTests
         Assert.Equal(new[] { 0 }, SkinsHelper._helper._patterns.Select(o => o._id));
     }
 
-    // A5
     [Fact]
     public void LanguageChangeRelabelsTexts()
     {
@@ -218,7 +214,6 @@ public class CoreTests
         Assert.Equal(expected, LocalizationController.LocalizeText(text));
     }
 
-    // A6
     [Fact]
     public void FadeOutToSceneReportsLoadsAndFadesBackIn()
     {
@@ -260,7 +255,6 @@ public class CoreTests
         Assert.Equal((0, 1f, 1), (container.childCount, fade._fadeObject._size, Host.SceneRequests.Count));
     }
 
-    // A7
     [Fact]
     public void SavedSettingsAreAppliedAtStart()
     {
@@ -285,7 +279,6 @@ public class CoreTests
         Assert.Equal(0f, MusicController.GetAudioSource().volume);
     }
 
-    // A8
     [Fact]
     public void MusicVolumeKeptAndRestoredAsTheGalleryDoes()
     {
@@ -365,7 +358,6 @@ public class CoreTests
         Assert.Same(other, voice.AudioSource.clip);
     }
 
-    // A9
     [Fact]
     public void SkinsColourThePlayerMaterials()
     {

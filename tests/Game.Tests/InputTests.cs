@@ -8,12 +8,12 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Input jobs (JOBS.md B1-B4): polling per player, the two-player split and its notices, key
+/// Input: polling per player, the two-player split and its notices, key
 /// rebinding and the button prompts, through InputController as the booted game holds it.
 /// </summary>
 public class InputTests
 {
-    // B1: a key's Pressed, Held and Released each hold for the right frames, for its player and Any.
+    // A key's Pressed, Held and Released each hold for the right frames, for its player and Any.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -39,7 +39,7 @@ public class InputTests
         Assert.Empty(Host.Errors);
     }
 
-    // B1: the stick is doubled, then the disc is mapped onto the square (a diagonal reaches the corner).
+    // The stick is doubled, then the disc is mapped onto the square (a diagonal reaches the corner).
     [Theory]
     [InlineData(0.3536f, 0.3536f, 1f, 1f)]
     [InlineData(0.25f, 0f, 0.5f, 0f)]
@@ -57,7 +57,7 @@ public class InputTests
         Assert.Equal(mappedY, input.y, 3);
     }
 
-    // B1: Any sums both players' axes (opposite keys cancel) but sees either player's direction.
+    // Any sums both players' axes (opposite keys cancel) but sees either player's direction.
     [Fact]
     public void AnySumsBothPlayersAxesAndSeesEitherDirection()
     {
@@ -74,7 +74,7 @@ public class InputTests
         Assert.False(InputController.GetAxisPressed(InputAxisType.X, false, PlayerIndex.One));
     }
 
-    // B1: a direction counts as pressed only past half deflection (stick drift never scrolls a menu).
+    // A direction counts as pressed only past half deflection (stick drift never scrolls a menu).
     [Theory]
     [InlineData(0.4f, false)]
     [InlineData(0.6f, true)]
@@ -87,7 +87,7 @@ public class InputTests
         Assert.Equal(pressed, InputController.GetAxisPressed(InputAxisType.Y, true, PlayerIndex.One));
     }
 
-    // B2: the split hands one pad to each player and back; PauseChecker reports a disconnect once
+    // The split hands one pad to each player and back; PauseChecker reports a disconnect once
     // and the overlay, every half second of real time.
     [Fact]
     public void SplitGivesEachPlayerOnePadAndPauseCheckerReportsDisconnects()
@@ -129,7 +129,7 @@ public class InputTests
         }
     }
 
-    // B3: a duplicate key is shown red and Apply refused; a good key is applied, saved and used.
+    // A duplicate key is shown red and Apply refused; a good key is applied, saved and used.
     [Fact]
     public void RebindingRefusesADuplicateAndAppliesAGoodKey()
     {
@@ -167,7 +167,7 @@ public class InputTests
         Assert.Empty(Host.Errors);
     }
 
-    // B3: Reset shows the default layouts, and Apply then restores them.
+    // Reset shows the default layouts, and Apply then restores them.
     [Fact]
     public void ResetRestoresTheDefaultLayouts()
     {
@@ -185,7 +185,7 @@ public class InputTests
         Assert.Empty(Host.Errors);
     }
 
-    // B3: function keys and mouse buttons are outside the allowed range and not captured.
+    // Function keys and mouse buttons are outside the allowed range and not captured.
     [Theory]
     [InlineData(KeyCode.F5)]
     [InlineData(KeyCode.Mouse0)]
@@ -201,7 +201,7 @@ public class InputTests
         Assert.Equal("Left Alt", up.text);
     }
 
-    // B3: a saved config whose Confirm shares Pause's key moves Confirm to Shift; any other clash
+    // A saved config whose Confirm shares Pause's key moves Confirm to Shift; any other clash
     // gives the default layout.
     [Theory]
     [InlineData(InputKeyType.Pause, KeyCode.LeftShift, KeyCode.K)]
@@ -218,7 +218,7 @@ public class InputTests
         Assert.Equal(pause, keys.First(o => o._type == InputKeyType.Pause)._keyCode);
     }
 
-    // B4: the keyboard prompt shows the player's bound key with its label; a key without an icon is
+    // The keyboard prompt shows the player's bound key with its label; a key without an icon is
     // reported and hidden.
     [Theory]
     [InlineData(0, true)]
@@ -245,7 +245,7 @@ public class InputTests
         Assert.Equal(found ? 0 : 1, Host.Errors.Count);
     }
 
-    // B4: the gamepad prompt comes from the PlayStation set for a DualShock, else the Xbox set, and
+    // The gamepad prompt comes from the PlayStation set for a DualShock, else the Xbox set, and
     // is hidden with no pad.
     [Theory]
     [InlineData("DualShock 4", "ps")]

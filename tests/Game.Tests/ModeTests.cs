@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Each game mode's own rule (JOBS.md D7), played through the mode controllers.
+/// Each game mode's own rule, played through the mode controllers.
 /// </summary>
 public class ModeTests
 {

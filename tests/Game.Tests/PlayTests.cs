@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Playing (JOBS.md D1-D6, D8-D13) through StageController, RunController, Player and the HUD.
+/// Playing through StageController, RunController, Player and the HUD.
 /// </summary>
 public class PlayTests
 {

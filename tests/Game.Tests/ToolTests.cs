@@ -8,7 +8,7 @@ using Utility;
 using Xunit;
 
 /// <summary>
-/// Developer tools (JOBS.md F1-F3): replays, stage reports, camera panner, stage loader, mock data
+/// Developer tools: replays, stage reports, camera panner, stage loader, mock data
 /// and the FPS counter. The debug switches stay off: each tool is added as a developer puts it in
 /// a scene, and what only its switch reaches is sent to it by name as the engine would.
 /// </summary>
